@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SASendMessageOnClick : SAOnClickAction {
+	
+	public GameObject Reciver;
+	public string MethodName;
+
+	protected override void OnClick() {
+		Reciver.SendMessage(MethodName, SendMessageOptions.DontRequireReceiver);
+	}
+}
