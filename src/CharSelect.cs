@@ -133,9 +133,7 @@ public class CharSelect : MonoBehaviour {
 				
 				bonusAmount = 3;
 			} else {
-				// This checks the flag "charSeletType", a different key from "charSelectType" used
-				// elsewhere.
-				if (ud.GetFlag("charSeletType") == 0)
+				if (ud.GetFlag("charSelectType") == 0)
 					atkBtn.interactable = true;
 			}
 			
@@ -158,7 +156,7 @@ public class CharSelect : MonoBehaviour {
 				
 				bonusAmount = 3;
 			} else {
-				if (ud.GetFlag("charSeletType") == 0)
+				if (ud.GetFlag("charSelectType") == 0)
 					defBtn.interactable = true;
 			}
 			bonusAmount += ud.rebirthDefBonus;
@@ -180,7 +178,7 @@ public class CharSelect : MonoBehaviour {
 				
 				bonusAmount = 3;
 			} else {
-				if (ud.GetFlag("charSeletType") == 0)
+				if (ud.GetFlag("charSelectType") == 0)
 					conBtn.interactable = true;
 			}
 			bonusAmount += ud.rebirthConBonus;

@@ -158,6 +158,7 @@ public class GameControl : MonoBehaviour {
         UserData userData = DataClass.Instance.userData;
 
         userData.gameRecord.rebornNum ++;
+        userData.SetFlag("charSelectType", 0);
 
         //unequip and add to inventory
         if(userData.charData[0].atkItem != null)

@@ -1,0 +1,130 @@
+// Stand-in for the anti-cheat plug-in's obscured types.
+using System;
+using System.Text;
+
+namespace CodeStage.AntiCheat.ObscuredTypes
+{
+	/// Per-instance keys: values are kept XORed with a random key, never plain.
+	internal static class ObscuredKey
+	{
+		static readonly Random rng = new Random();
+		public static long Next() { lock (rng) return rng.NextInt64() | 1; }
+	}
+
+	[Serializable]
+	public struct ObscuredInt : IEquatable<ObscuredInt>, IFormattable
+	{
+		int key, hidden;
+		ObscuredInt(int v) { key = (int)ObscuredKey.Next(); hidden = v ^ key; }
+		int Value { get { return hidden ^ key; } }
+
+		public static implicit operator ObscuredInt(int v) { return new ObscuredInt(v); }
+		public static implicit operator int(ObscuredInt o) { return o.Value; }
+		public static ObscuredInt operator ++(ObscuredInt o) { return o.Value + 1; }
+		public static ObscuredInt operator --(ObscuredInt o) { return o.Value - 1; }
+
+		public bool Equals(ObscuredInt o) { return Value == o.Value; }
+		public override bool Equals(object o) { return o is ObscuredInt x ? Equals(x) : o is int i && Value == i; }
+		public override int GetHashCode() { return Value.GetHashCode(); }
+		public override string ToString() { return Value.ToString(); }
+		public string ToString(string format) { return Value.ToString(format); }
+		public string ToString(string format, IFormatProvider p) { return Value.ToString(format, p); }
+	}
+
+	[Serializable]
+	public struct ObscuredFloat : IEquatable<ObscuredFloat>, IFormattable
+	{
+		int key, hidden;
+		ObscuredFloat(float v) { key = (int)ObscuredKey.Next(); hidden = BitConverter.SingleToInt32Bits(v) ^ key; }
+		float Value { get { return BitConverter.Int32BitsToSingle(hidden ^ key); } }
+
+		public static implicit operator ObscuredFloat(float v) { return new ObscuredFloat(v); }
+		public static implicit operator float(ObscuredFloat o) { return o.Value; }
+		public static ObscuredFloat operator ++(ObscuredFloat o) { return o.Value + 1; }
+		public static ObscuredFloat operator --(ObscuredFloat o) { return o.Value - 1; }
+
+		public bool Equals(ObscuredFloat o) { return Value.Equals(o.Value); }
+		public override bool Equals(object o) { return o is ObscuredFloat x ? Equals(x) : o is float f && Value.Equals(f); }
+		public override int GetHashCode() { return Value.GetHashCode(); }
+		public override string ToString() { return Value.ToString(); }
+		public string ToString(string format) { return Value.ToString(format); }
+		public string ToString(string format, IFormatProvider p) { return Value.ToString(format, p); }
+	}
+
+	[Serializable]
+	public struct ObscuredDouble : IEquatable<ObscuredDouble>, IFormattable
+	{
+		long key, hidden;
+		ObscuredDouble(double v) { key = ObscuredKey.Next(); hidden = BitConverter.DoubleToInt64Bits(v) ^ key; }
+		double Value { get { return BitConverter.Int64BitsToDouble(hidden ^ key); } }
+
+		public static implicit operator ObscuredDouble(double v) { return new ObscuredDouble(v); }
+		public static implicit operator double(ObscuredDouble o) { return o.Value; }
+		public static ObscuredDouble operator ++(ObscuredDouble o) { return o.Value + 1; }
+		public static ObscuredDouble operator --(ObscuredDouble o) { return o.Value - 1; }
+
+		public bool Equals(ObscuredDouble o) { return Value.Equals(o.Value); }
+		public override bool Equals(object o) { return o is ObscuredDouble x ? Equals(x) : o is double d && Value.Equals(d); }
+		public override int GetHashCode() { return Value.GetHashCode(); }
+		public override string ToString() { return Value.ToString(); }
+		public string ToString(string format) { return Value.ToString(format); }
+		public string ToString(string format, IFormatProvider p) { return Value.ToString(format, p); }
+	}
+
+	[Serializable]
+	public struct ObscuredBool : IEquatable<ObscuredBool>
+	{
+		int key, hidden;
+		ObscuredBool(bool v) { key = (int)ObscuredKey.Next(); hidden = (v ? 1 : 0) ^ key; }
+		bool Value { get { return (hidden ^ key) != 0; } }
+
+		public static implicit operator ObscuredBool(bool v) { return new ObscuredBool(v); }
+		public static implicit operator bool(ObscuredBool o) { return o.Value; }
+
+		public bool Equals(ObscuredBool o) { return Value == o.Value; }
+		public override bool Equals(object o) { return o is ObscuredBool x ? Equals(x) : o is bool b && Value == b; }
+		public override int GetHashCode() { return Value.GetHashCode(); }
+		public override string ToString() { return Value.ToString(); }
+	}
+
+	[Serializable]
+	public sealed class ObscuredString : IEquatable<ObscuredString>
+	{
+		const string fixedKey = "stand-in";
+		readonly string key;
+		readonly char[] hidden;
+
+		ObscuredString(string v)
+		{
+			key = ObscuredKey.Next().ToString("x");
+			hidden = Xor(v, key).ToCharArray();
+		}
+		string Value { get { return Xor(new string(hidden), key); } }
+
+		static string Xor(string s, string k)
+		{
+			StringBuilder sb = new StringBuilder(s.Length);
+			for (int i = 0; i < s.Length; i++)
+				sb.Append((char)(s[i] ^ k[i % k.Length]));
+			return sb.ToString();
+		}
+
+		/// XOR with the stand-in's fixed key: applying it twice gives s back.
+		public static string EncryptDecrypt(string s) { return s == null ? null : Xor(s, fixedKey); }
+
+		public static implicit operator ObscuredString(string v) { return v == null ? null : new ObscuredString(v); }
+		public static implicit operator string(ObscuredString o) { return o == null ? null : o.Value; }
+		public static bool operator ==(ObscuredString a, ObscuredString b)
+		{
+			if (ReferenceEquals(a, b)) return true;
+			if (a is null || b is null) return false;
+			return a.Value == b.Value;
+		}
+		public static bool operator !=(ObscuredString a, ObscuredString b) { return !(a == b); }
+
+		public bool Equals(ObscuredString o) { return this == o; }
+		public override bool Equals(object o) { return o is ObscuredString x ? this == x : o is string s && Value == s; }
+		public override int GetHashCode() { return Value.GetHashCode(); }
+		public override string ToString() { return Value; }
+	}
+}
