@@ -1,13 +1,14 @@
 // Stand-in for the anti-cheat plug-in's obscured types.
 using System;
 using System.Text;
+using UnityEngine;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
 	/// Per-instance keys: values are kept XORed with a random key, never plain.
 	internal static class ObscuredKey
 	{
-		static readonly Random rng = new Random();
+		static readonly System.Random rng = new System.Random();
 		public static long Next() { lock (rng) return rng.NextInt64() | 1; }
 	}
 
@@ -91,8 +92,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 	public sealed class ObscuredString : IEquatable<ObscuredString>
 	{
 		const string fixedKey = "stand-in";
-		readonly string key;
-		readonly char[] hidden;
+		[SerializeField] string key;	// fields, not readonly: the engine copies them with the object
+		[SerializeField] char[] hidden;
 
 		ObscuredString(string v)
 		{

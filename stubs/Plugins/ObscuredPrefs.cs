@@ -11,7 +11,7 @@ namespace CodeStage.AntiCheat.Storage
 	/// Strings kept in <persistentDataPath>/prefs.json; keys and values stored encoded.
 	public static class ObscuredPrefs
 	{
-		const string key = "prefs-stand-in";
+		const string codeKey = "prefs-stand-in";
 		static Dictionary<string, string> store;
 		static string loadedFrom;
 
@@ -25,14 +25,14 @@ namespace CodeStage.AntiCheat.Storage
 		static string Encode(string s)
 		{
 			byte[] b = Encoding.UTF8.GetBytes(s);
-			for (int i = 0; i < b.Length; i++) b[i] ^= (byte)key[i % key.Length];
+			for (int i = 0; i < b.Length; i++) b[i] ^= (byte)codeKey[i % codeKey.Length];
 			return Convert.ToBase64String(b);
 		}
 
 		static string Decode(string s)
 		{
 			byte[] b = Convert.FromBase64String(s);
-			for (int i = 0; i < b.Length; i++) b[i] ^= (byte)key[i % key.Length];
+			for (int i = 0; i < b.Length; i++) b[i] ^= (byte)codeKey[i % codeKey.Length];
 			return Encoding.UTF8.GetString(b);
 		}
 
