@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shows a price: the amount and the icon of its currency; free shows the "free" text and no icon.
+/// </summary>
+public class DCCostControl : MonoBehaviour {
+
+	public Text amountText;
+	public GameObject goldObj;
+	public GameObject diaObj;
+
+	DCCost cost;
+
+	public DCCost Cost {
+		get {
+			return cost;
+		}
+		set {
+			cost = value;
+			DCCostType type = cost == null ? DCCostType.notAvailable : cost.type;
+
+			if (goldObj != null)
+				goldObj.SetActive(type == DCCostType.gold);
+			// crystal is the same value as dia.
+			if (diaObj != null)
+				diaObj.SetActive(type == DCCostType.dia);
+
+			if (amountText == null)
+				return;
+
+			if (type == DCCostType.free)
+				amountText.text = Localization.Get("free");
+			else if (type == DCCostType.notAvailable)
+				amountText.text = "-";
+			else {
+				int amount = cost.amount;
+				amountText.text = amount > 9999 ? DCUtility.intToSimple(amount, true) : amount.ToString("N0");
+			}
+		}
+	}
+}

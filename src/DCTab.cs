@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class DCTab : MonoBehaviour {
+
+	public GameObject[] tabs;
+
+	/// <summary>
+	/// Shows tab index only; an index outside the array hides them all.
+	/// </summary>
+	public void TabSelect(int index) {
+		if (tabs == null)
+			return;
+
+		for (int i = 0; i < tabs.Length; i++) {
+			if (tabs[i] != null)
+				tabs[i].SetActive(i == index);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+public enum FloorTileType {
+	Empty,
+	Mob,
+	Boss,
+	DevilKing,
+	Recovery,
+	Treasure,
+	TownPotal,
+	UpStair,
+	DownStair,
+}

@@ -1,0 +1,6 @@
+public enum ItemCategory {
+	Potion,
+	Weapon,		// CharData.atkItem
+	Armor,		// CharData.defItem
+	Box,
+}

@@ -1,0 +1,7 @@
+public enum ItemGradeType {
+	Common,
+	Uncommon,
+	Rare,
+	Epic,
+	Legendary,
+}

@@ -1,0 +1,7 @@
+public enum MobGradeType {
+	Punk,
+	Cadre,
+	Boss,
+	DevilKing,
+	Interviewer,
+}

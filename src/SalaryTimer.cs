@@ -1,0 +1,47 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Job salary period: the salary is due once the saved next time has passed.
+/// </summary>
+public class SalaryTimer : MonoBehaviour {
+
+	public static SalaryTimer Instance;
+
+	public int minutes = 60;
+	public Text timeText;
+
+	void Awake() {
+		Instance = this;
+	}
+
+	/// <summary>
+	/// Read from the saved times, so a new period started by StartTimer counts at once.
+	/// </summary>
+	public TimerState state {
+		get {
+			if (DataClass.Instance == null)
+				return TimerState.running;
+			return DCUtility.GetTimerState(DataClass.Instance.userData.nexSalaryTime);
+		}
+	}
+
+	public void StartTimer() {
+		StartTimer(minutes);
+	}
+
+	void StartTimer(int period) {
+		if (DataClass.Instance == null)
+			return;
+
+		DateTime now = DateTime.Now;
+		DataClass.Instance.userData.lastSalaryTime = now.ToOADate();
+		DataClass.Instance.userData.nexSalaryTime = now.AddMinutes(period).ToOADate();
+	}
+
+	void Update() {
+		if (timeText != null && DataClass.Instance != null)
+			timeText.text = DCUtility.RemainTimeText(DataClass.Instance.userData.nexSalaryTime);
+	}
+}

@@ -1,0 +1,5 @@
+public enum TimerState {
+	none,
+	running,
+	timeUp,
+}
