@@ -127,6 +127,8 @@ public class GameHost
 		battleHud = new GameObject("battleHud");
 		Scene<BattleTimer>("battleTimer", battleHud.transform).updateInterval = 0.1f;
 		battleHud.SetActive(false);
+		foreach (string name in new string[] { "levelUp", "credit", "saveLoad", "tapTip", "townStart", "waitingMsg" })
+			objects[name].transform.SetAsLastSibling();
 
 		game = EngineHost.CreateSceneObject<GameControl>("gameControl", null, false);
 		game.gameObject.SetActive(true);
@@ -370,6 +372,7 @@ public class GameHost
 			Go("town");
 			break;
 		case "load:TOWER":
+			Game.playerTargetedFloorNum = User.GetTowerDataPlayerPos().currentFloorNum;
 			Go("tower");
 			break;
 		case "town:REBIRTH":
@@ -549,9 +552,9 @@ public class GameHost
 			break;
 		case "interview":
 			FieldControl.Instance = interviewField;
-			interviewField.gameObject.SetActive(true);
 			game.InterviewStartRecord();
 			game.EnterJobInterview();
+			interviewField.gameObject.SetActive(true);
 			game.F_StartBattle();
 			break;
 		}

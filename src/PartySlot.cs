@@ -81,7 +81,7 @@ public class PartySlot : MonoBehaviour {
 
    public void Init(CharData data){
        // 혹시 남아있을 이벤트 핸들러를 해제시킨다.
-       if (charData != data && charData != null)
+       if (charData != null)
        {
            charData.OnCurrentHpChange.OnAction -= UpdateHp;
            charData.OnExpChange.OnAction -= UpdateExp;

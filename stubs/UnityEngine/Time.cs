@@ -81,7 +81,7 @@ namespace UnityEngine
 			loadedLevel++;
 			EngineHost.SendToAll("OnLevelWasLoaded", loadedLevel);
 		}
-		internal static void Reset() { loadedLevelName = ""; loadedLevel = 0; lastOpenedURL = null; }
+		internal static void Reset() { loadedLevelName = ""; loadedLevel = 0; lastOpenedURL = null; isEditor = false; }
 	}
 
 	public static class Screen
