@@ -307,6 +307,23 @@ public class GameHost
 		Pump();
 	}
 
+	/// <summary>A tower button in town: the tower and the floor to climb from.</summary>
+	public void EnterTower(string towerID, int floor)
+	{
+		Game.playerTargetedFloorNum = floor;
+		User.playerPos = towerID;
+		Go("tower");
+	}
+
+	/// <summary>Taps a path of floor tiles, then the move button.</summary>
+	public void Walk(params int[] tiles)
+	{
+		foreach (int tile in tiles)
+			TapTile(tile);
+		TowerFloor.Instance.ButtonActMove();
+		Pump();
+	}
+
 	/// <summary>A tap on a floor tile (the engine's OnMouseDown on its collider).</summary>
 	public void TapTile(int tileNum)
 	{

@@ -53,18 +53,13 @@ public static class Program
 		Console.WriteLine("  blessing: " + host.blessingSlot.blessingNormalText.text);
 		Print("temple");
 
-		host.Game.playerTargetedFloorNum = 0;
-		host.User.playerPos = "tower01";
-		host.Go("tower");
+		host.EnterTower("tower01", 0);
 		Print("entered tower01");
 
 		// tap a path from the player's tile to the right, then walk it
 		int pos = host.User.GetTowerDataPlayerPos().playerPos;
-		host.TapTile(pos + 1);
-		host.TapTile(pos + 2);
-		Console.WriteLine("  path: " + host.Game.selectedTileList.Count + " tiles");
-		TowerFloor.Instance.ButtonActMove();
-		host.Pump();
+		Console.WriteLine("  path: tiles " + (pos + 1) + ", " + (pos + 2));
+		host.Walk(pos + 1, pos + 2);
 		Play();
 
 		if (host.State != "charSelect")

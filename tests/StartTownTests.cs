@@ -83,9 +83,7 @@ public class StartTownTests : TestBase
 		User.townData.templeLevel = 4;
 		User.townData.shopExp = 9;
 		User.SetFlag("test", 7);
-		Game.playerTargetedFloorNum = 2;
-		User.playerPos = "tower01";
-		host.Go("tower");
+		host.EnterTower("tower01", 2);
 		TowerData td = User.GetTowerData("tower01");
 		td.towerRecord.towerClearNum = 2;
 		td.towerRecord.towerPlayTime = 12.5f;
@@ -298,9 +296,7 @@ public class StartTownTests : TestBase
 
 		User.playerPos = "tower01";
 		host.Go("tower");
-		host.TapTile(19);
-		TowerFloor.Instance.ButtonActMove();
-		host.Pump();
+		host.Walk(19);
 		Assert.Equal("battle", host.State);
 		Assert.StartsWith("DEF+", host.statEffect.blessingNormalText.text);
 		User.blessingSpecial.RemainTurn = 1;

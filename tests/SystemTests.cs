@@ -4,23 +4,6 @@ using Xunit;
 
 public class SystemTests : TestBase
 {
-	MobSlot Mob { get { return FieldControl.Instance.mobTeam.mobSlot; } }
-
-	void EnterTower(int floor)
-	{
-		Game.playerTargetedFloorNum = floor;
-		User.playerPos = "tower01";
-		host.Go("tower");
-	}
-
-	void Walk(params int[] tiles)
-	{
-		foreach (int t in tiles)
-			host.TapTile(t);
-		TowerFloor.Instance.ButtonActMove();
-		host.Pump();
-	}
-
 	void WinBattle()
 	{
 		while (host.State == "battle")
@@ -39,8 +22,8 @@ public class SystemTests : TestBase
 		User.charData.Add(ally);
 		CharData leader = User.charData[0];
 		CharStat a0 = DCUtility.DeepCopy(ally.stat), l0 = DCUtility.DeepCopy(leader.stat);
-		EnterTower(0);
-		Walk(19);
+		host.EnterTower("tower01", 0);
+		host.Walk(19);
 		Assert.Equal("battle", host.State);
 		Mob.mobData.rewardExp = 13;
 		PartySlot slot = FieldControl.Instance.partyTeam.GetPartySlot(ally);
@@ -81,11 +64,11 @@ public class SystemTests : TestBase
 	public void J22_TowerClear()
 	{
 		StartInTown();
-		EnterTower(99);
+		host.EnterTower("tower01", 99);
 		TowerData td = User.GetTowerData("tower01");
 		for (int i = 19; i < 25; i++)
 			td.tileData[i].tileType = FloorTileType.Empty;
-		Walk(19, 20, 21, 22, 23, 24, 25);
+		host.Walk(19, 20, 21, 22, 23, 24, 25);
 		Assert.Equal("battle", host.State);
 		Assert.Equal(MobGradeType.DevilKing, Mob.mobData.gradeType);
 		host.Run(1);
@@ -110,7 +93,7 @@ public class SystemTests : TestBase
 	public void TowerClear_BestTimeKeepsTheFastest()
 	{
 		StartInTown();
-		EnterTower(0);
+		host.EnterTower("tower01", 0);
 		TowerRecord r = User.GetTowerData("tower01").towerRecord;
 		float[] times = { 60, 100, 30 }, best = { 60, 60, 30 };
 		for (int i = 0; i < 3; i++)

@@ -20,6 +20,7 @@ public abstract class TestBase : IDisposable
 
 	protected UserData User { get { return host.User; } }
 	protected GameData Game { get { return host.Game; } }
+	protected MobSlot Mob { get { return FieldControl.Instance.mobTeam.mobSlot; } }
 
 	/// <summary>A new game through the intro and hero select, standing in town with the first hero.</summary>
 	protected void StartInTown()

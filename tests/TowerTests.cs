@@ -8,11 +8,6 @@ public class TowerTests : TestBase
 {
 	TowerData td;
 
-	MobSlot Mob
-	{
-		get { return FieldControl.Instance.mobTeam.mobSlot; }
-	}
-
 	CharData Leader
 	{
 		get { return User.charData[0]; }
@@ -21,9 +16,7 @@ public class TowerTests : TestBase
 	void EnterTower(int floor = 0)
 	{
 		StartInTown();
-		Game.playerTargetedFloorNum = floor;
-		User.playerPos = "tower01";
-		host.Go("tower");
+		host.EnterTower("tower01", floor);
 		td = User.GetTowerDataPlayerPos();
 	}
 
@@ -38,14 +31,6 @@ public class TowerTests : TestBase
 	{
 		td.playerPos = pos;
 		host.Go("floor");
-	}
-
-	void Walk(params int[] tiles)
-	{
-		foreach (int n in tiles)
-			host.TapTile(n);
-		TowerFloor.Instance.ButtonActMove();
-		host.Pump();
 	}
 
 	CharData Merc(string id, int pos)
@@ -170,8 +155,7 @@ public class TowerTests : TestBase
 		User.playerPos = "tower01";
 		host.Go("tower");
 		Assert.Same(first, td.tileData[0]);
-		Game.playerTargetedFloorNum = 3;
-		host.Go("tower");
+		host.EnterTower("tower01", 3);
 		Assert.Equal(3, (int)td.currentFloorNum);
 		Assert.NotSame(first, td.tileData[0]);
 		td.tileData.RemoveRange(10, 35);
@@ -222,7 +206,7 @@ public class TowerTests : TestBase
 		td.towerRecord.floorKillNum0 = 5;
 		Transform fog = PoolManager.Pools["effect2"].Spawn(host.prefabs["deathEffect"], Vector3.zero, Quaternion.identity);
 		Stand(17);
-		Walk(26);
+		host.Walk(26);
 		Assert.Equal("floor", host.State);
 		Assert.Equal(1, (int)td.currentFloorNum);
 		Assert.Equal(1, (int)td.maxFloor);
@@ -231,14 +215,14 @@ public class TowerTests : TestBase
 		Assert.Equal(food - 2, User.FoodNum);
 		Assert.False(fog.gameObject.activeSelf);
 		Tile(9, FloorTileType.Empty);
-		Walk(9);
-		Walk(18);
+		host.Walk(9);
+		host.Walk(18);
 		Assert.Equal(0, (int)td.currentFloorNum);
 		Assert.Equal(1, (int)td.maxFloor);
 		Assert.Equal(26, (int)td.playerPos);
 		Assert.Equal(food - 4, User.FoodNum);
 		Stand(9);
-		Walk(18);
+		host.Walk(18);
 		Assert.Equal("town", host.State);
 		Assert.Equal(food - 4, User.FoodNum);
 	}
@@ -254,7 +238,7 @@ public class TowerTests : TestBase
 		Tile(9, FloorTileType.Recovery);
 		Tile(0, FloorTileType.TownPotal);
 		Tile(1, FloorTileType.Treasure);
-		Walk(9, 0, 1);
+		host.Walk(9, 0, 1);
 		host.Press<DialogueSimpleEvent>(0);
 		Assert.Equal((int)Leader.finalStat.hp, Leader.CurrentHp);
 		Assert.Equal((int)merc.finalStat.hp, merc.CurrentHp);
@@ -275,7 +259,7 @@ public class TowerTests : TestBase
 		Leader.CurrentHp = 5;
 		Tile(2, FloorTileType.Recovery);
 		Tile(3, FloorTileType.TownPotal);
-		Walk(2, 3);
+		host.Walk(2, 3);
 		host.Press<DialogueSimpleEvent>(1);
 		Assert.Equal(5, Leader.CurrentHp);
 		Assert.Equal(FloorTileType.Recovery, td.tileData[2].tileType);
@@ -292,7 +276,7 @@ public class TowerTests : TestBase
 		CharData merc = Merc("merc01", 1);
 		Tile(19, FloorTileType.Mob, "slime", 2);
 		UnityEngine.Random.InitState(0);
-		Walk(19);
+		host.Walk(19);
 		Assert.Equal("battle", host.State);
 		Assert.Equal(2, Game.currentMobSwarm.Count);
 		Assert.All(Game.currentMobSwarm, m => Assert.InRange((int)m.levelNum, 0, 1));
@@ -367,7 +351,7 @@ public class TowerTests : TestBase
 		User.blessingSpecial = new BlessingData { type = BlessingType.GoldCollect, val = 2, RemainTurn = 1 };
 		User.blessingNormal = new BlessingData { type = BlessingType.ATK, val = 3, RemainTurn = 5 };
 		Tile(19, FloorTileType.Mob, "slime", 2);
-		Walk(19);
+		host.Walk(19);
 		MobData mob = Mob.mobData;
 		int gold = User.GoldNum, food = User.FoodNum;
 		Kill();
@@ -391,10 +375,9 @@ public class TowerTests : TestBase
 		Assert.Equal(FloorTileType.Empty, td.tileData[19].tileType);
 		Assert.Equal(19, (int)td.playerPos);
 
-		Game.playerTargetedFloorNum = 4;
-		host.Go("tower");
+		host.EnterTower("tower01", 4);
 		Stand(24);
-		Walk(25);
+		host.Walk(25);
 		MobData boss = Mob.mobData;
 		Assert.Equal(MobGradeType.Boss, boss.gradeType);
 		gold = User.GoldNum;
@@ -416,7 +399,7 @@ public class TowerTests : TestBase
 		EnterTower();
 		CharData m1 = Merc("merc01", 1), m2 = Merc("merc02", 2);
 		int food = User.FoodNum;
-		Walk(19);
+		host.Walk(19);
 		Mob.mobData.stat.hp = Mob.mobData.CurrentHp = 10000;
 		foreach (CharData c in User.charData)
 			c.finalStat.avoidRatio = 100;
@@ -429,13 +412,13 @@ public class TowerTests : TestBase
 		host.game.PlayerRetreat();
 		host.Pump();
 		Assert.Equal(events, host.log.Count);
-		Walk(19);
+		host.Walk(19);
 		host.game.PlayerRetreat();
 		host.Pump();
 		Assert.Equal("floor", host.State);
 		Assert.Equal(FloorTileType.Mob, td.tileData[19].tileType);
 
-		Walk(19);
+		host.Walk(19);
 		User.DiaNum = 0;
 		User.GoldNum = 100;
 		User.FoodNum = 0;
@@ -528,7 +511,7 @@ public class TowerTests : TestBase
 		Merc("merc01", 1);
 		CharData back = Merc("merc02", 2);
 		Assert.Equal(16f / 39f, User.GetHitRate(back), 4);
-		Walk(19);
+		host.Walk(19);
 		foreach (CharData c in User.charData)
 			c.finalStat.avoidRatio = 100;
 		for (int i = 0; i < 390; i++)
