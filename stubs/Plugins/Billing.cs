@@ -84,7 +84,6 @@ public class AndroidInAppPurchaseManager : EventDispatcher
 		_inventory.owned.Add(sku);
 	}
 
-	public void addProduct(string sku) { _inventory.AddProduct(sku); }
 
 	public void loadStore()
 	{

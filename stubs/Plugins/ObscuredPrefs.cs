@@ -68,11 +68,6 @@ namespace CodeStage.AntiCheat.Storage
 
 		public static bool HasKey(string key) { return Store.ContainsKey(key); }
 
-		public static void DeleteKey(string key)
-		{
-			if (Store.Remove(key)) Save();
-		}
-
 		public static void Save()
 		{
 			JsonData data = new JsonData();

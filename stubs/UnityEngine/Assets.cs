@@ -28,7 +28,6 @@ namespace UnityEngine
 		public float pitch { get; set; } = 1;
 		public bool loop { get; set; }
 		public void Play() { if (clip != null) lastPlayed = clip.name; }
-		public void PlayOneShot(AudioClip c, float volumeScale = 1) { if (c != null) lastPlayed = c.name; }
 		public void Stop() { }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume = 1) { if (c != null) lastPlayed = c.name; }
 	}

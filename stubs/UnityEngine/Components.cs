@@ -33,7 +33,6 @@ namespace UnityEngine
 			set { if (en == value) return; en = value; if (this is MonoBehaviour mb) EngineHost.Sync(mb); }
 		}
 		internal void SetEnabledRaw(bool v) => en = v;
-		public bool isActiveAndEnabled => en && go != null && go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -126,16 +125,13 @@ namespace UnityEngine
 			}
 			EngineHost.Propagate(go);
 		}
-		public int GetSiblingIndex() => par == null ? 0 : par.kids.IndexOf(this);
 		public void SetSiblingIndex(int i)
 		{
 			if (par == null) return;
 			par.kids.Remove(this);
 			par.kids.Insert(Mathf.Clamp(i, 0, par.kids.Count), this);
 		}
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void DetachChildren() { foreach (var k in kids.ToArray()) k.SetParent(null, true); }
 	}
 
 	public class RectTransform : Transform

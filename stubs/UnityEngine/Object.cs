@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal bool destroyed, dying, persistent;
 
 		public virtual string name { get => objName; set => objName = value; }
-		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 		public override bool Equals(object o) => o is Object ob ? this == ob : o == null && destroyed;
 		public override int GetHashCode() => id;
@@ -24,7 +23,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) => !IsNull(o);
 
 		public static void Destroy(Object o, float t = 0) { if (!IsNull(o)) EngineHost.pending.Add((o, Time.time + t)); }
-		public static void DestroyImmediate(Object o) { if (!IsNull(o)) EngineHost.Kill(o); }
 		public static void DontDestroyOnLoad(Object o) { if (!IsNull(o)) o.persistent = true; }
 
 		public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original, null, false, null);

@@ -20,37 +20,20 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Delete = 127,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt, Menu = 319,
-		Mouse0 = 323, Mouse1, Mouse2
-	}
+	public enum KeyCode { None = 0, Escape = 27, X = 120, Z = 122 }
 
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		static readonly HashSet<int> buttons = new HashSet<int>();
 		static Touch[] ts = new Touch[0];
-		public static Vector3 mousePosition { get; set; }
 		public static bool GetKeyDown(KeyCode k) => keys.Contains(k);
-		public static bool GetKey(KeyCode k) => keys.Contains(k);
 		public static bool GetMouseButtonDown(int b) => buttons.Contains(b);
-		public static bool GetMouseButton(int b) => buttons.Contains(b);
 		public static int touchCount => ts.Length;
 		public static Touch[] touches => (Touch[])ts.Clone();
-		public static Touch GetTouch(int i) => ts[i];
 		// host side: valid until the end of the next EngineHost.Frame
 		public static void SetKeyDown(KeyCode k) => keys.Add(k);
 		public static void SetMouseButtonDown(int b) => buttons.Add(b);
@@ -110,8 +93,6 @@ namespace UnityEngine
 		public static void LogError(object m, Object context) => Write(m, LogType.Error);
 		public static void LogException(Exception e) => Write(e, LogType.Exception);
 		public static void LogException(Exception e, Object context) => Write(e, LogType.Exception);
-		public static void LogFormat(string f, params object[] a) => Write(string.Format(f, a), LogType.Log);
-		public static void LogErrorFormat(string f, params object[] a) => Write(string.Format(f, a), LogType.Error);
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -119,11 +100,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public abstract class PropertyAttribute : Attribute { }
-	public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string h) { header = h; } }
-	public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string t) { tooltip = t; } }
-	public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute(float h = 8) { } }
-	public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-	public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute(int min = 3, int max = 3) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute { public readonly Type[] types; public RequireComponent(params Type[] t) { types = t; } }
 }

@@ -1,21 +1,6 @@
-// Stand-in for the engine: UI graphics, buttons, events and the event system.
+// Stand-in for the engine: UI graphics, buttons and the event system.
 using System;
 using System.Collections.Generic;
-
-namespace UnityEngine.Events
-{
-	public delegate void UnityAction();
-
-	[Serializable]
-	public class UnityEvent
-	{
-		[NonSerialized] List<UnityAction> calls = new List<UnityAction>();
-		public void AddListener(UnityAction a) => calls.Add(a);
-		public void RemoveListener(UnityAction a) => calls.Remove(a);
-		public void RemoveAllListeners() => calls.Clear();
-		public void Invoke() { foreach (var a in calls.ToArray()) a(); }
-	}
-}
 
 namespace UnityEngine.EventSystems
 {
@@ -40,7 +25,6 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
-	using UnityEngine.Events;
 	using UnityEngine.EventSystems;
 
 	[RequireComponent(typeof(RectTransform))]
@@ -55,14 +39,11 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
-		public int fontSize = 14;
 	}
 
 	public class Image : MaskableGraphic
 	{
 		public Sprite sprite;
-		float fill = 1;
-		public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
 		public void SetNativeSize() { if (sprite != null && rectTransform != null) rectTransform.sizeDelta = sprite.rect.size; }
 	}
 
@@ -71,9 +52,5 @@ namespace UnityEngine.UI
 		public bool interactable = true;
 	}
 
-	public class Button : Selectable
-	{
-		[Serializable] public class ButtonClickedEvent : UnityEvent { }
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-	}
+	public class Button : Selectable { }
 }
