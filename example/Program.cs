@@ -149,7 +149,7 @@ public static class Program
 		LevelUp levelUp = host.objects["levelUp"].GetComponent<LevelUp>();
 		if (levelUp.gameObject.activeSelf)
 		{
-			Console.WriteLine("  levelUp screen: " + levelUp.levelUpText.text);
+			Console.WriteLine("  levelUp screen: " + levelUp.levelUpView.levelUpText.text);
 			levelUp.ButtonActSelect(0);
 		}
 		if (host.statEffect.gameObject.activeSelf && host.statEffect.expObj.activeSelf)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The "levelUp" screen for the leader: Startup grows the given CharData by one level-up draw and
@@ -7,8 +6,8 @@ using UnityEngine.UI;
 /// </summary>
 public class LevelUp : DCAnimateClose {
 
-	public Image faceImage;
-	public Text levelUpText;
+	// Shows the gains as the level-up toast does.
+	public SimpleLevelUp levelUpView;
 
 	public override void Startup(object arg = null) {
 		base.Startup(arg);
@@ -23,9 +22,7 @@ public class LevelUp : DCAnimateClose {
 
 		data.RandomLevelUp();
 
-		faceImage.sprite = data.GetOriginal().faceIconSprite;
-		// Same text as SimpleLevelUp; the level is zero-based, so one is added for display.
-		levelUpText.text = string.Format("LV <color=lime>{0}</color> {1}<color=yellow>+{2}</color> {3}<color=yellow>+{4}</color> {5}<color=yellow>+{6}</color>", data.Level + 1, Localization.Get("ATK"), (int)data.stat.atk - atk, Localization.Get("DEF"), (int)data.stat.def - def, Localization.Get("CON"), (int)data.stat.con - con);
+		levelUpView.Init(data, data.stat.atk - atk, data.stat.def - def, data.stat.con - con);
 
 		DCUtility.soundPopAtOrigin("levelUp", false);
 	}

@@ -35,7 +35,7 @@ public class SystemTests : TestBase
 		LevelUp screen = host.objects["levelUp"].GetComponent<LevelUp>();
 		Assert.True(screen.gameObject.activeSelf);
 		Assert.True(leader.stat.hp > l0.hp);
-		Assert.Contains("ATK<color=yellow>+" + (leader.stat.atk - l0.atk), screen.levelUpText.text);
+		Assert.Contains("ATK<color=yellow>+" + (leader.stat.atk - l0.atk), screen.levelUpView.levelUpText.text);
 		SimpleLevelUp toast = host.toaster.displayAnchor.GetComponentInChildren<SimpleLevelUp>();
 		Assert.NotNull(toast);
 		int gained = ally.stat.atk - a0.atk + ally.stat.def - a0.def + ally.stat.con - a0.con;
