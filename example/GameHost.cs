@@ -97,7 +97,7 @@ public class GameHost
 			objects[name] = obj;
 		}
 		objects["credit"].tag = "UIOverlap";
-		objects["levelUp"].tag = "UIInstance";
+		objects["levelUp"].tag = "UIOverlap";
 
 		foreach (TowerOriginalData tower in TowerOriginalData.list)
 		{
@@ -197,7 +197,12 @@ public class GameHost
 
 	FieldControl BuildField(string name)
 	{
-		FieldControl field = Scene<FieldControl>(name, null, false);
+		// the background slide measures its sprites on enable, so it sits before FieldControl, which starts the slide
+		FieldBGMoveAnim bgAnim = EngineHost.CreateSceneObject<FieldBGMoveAnim>(name, null, false);
+		FieldControl field = bgAnim.gameObject.AddComponent<FieldControl>();
+		field.bgAnim = bgAnim;
+		EngineHost.Fill(field);
+		objects[name] = field.gameObject;
 		foreach (Transform anchor in new Transform[] { field.bgAnim.bgAnchor, field.bgAnim.fwdAnchor })
 		{
 			GameObject bg = new GameObject("bg");
@@ -476,7 +481,8 @@ public class GameHost
 	public void Go(string state)
 	{
 		fsm.ActiveStateName = state;
-		Show(state);
+		if (state != "town")
+			Show(state);
 		switch (state)
 		{
 		case "town":
@@ -486,6 +492,7 @@ public class GameHost
 			game.PlayerGetSalary();
 			game.PlayerGetFreeDia();
 			game.RatePop();
+			Show(state);
 			break;
 		case "rebirth":
 			game.PlayerReborn();
@@ -524,7 +531,7 @@ public class GameHost
 			game.BattleEndRecord();
 			game.BattleWinSound();
 			game.BattleWinAchieve();
-			if (game.IsBossBattle())
+			if (game.WhichBattleType() > 0)
 				game.PlayerFindBossItem();
 			bool towerClear = game.WhichBattleType() == 3;
 			game.PlayerClearTargetedTile();
@@ -604,13 +611,17 @@ public class GameHost
 	/// <summary>The screen that each state shows.</summary>
 	void Show(string state)
 	{
-		if (!hud.activeSelf && User.charData != null && User.charData.Count > 0)
+		if (User.charData != null && User.charData.Count > 0)
 		{
 			hud.SetActive(true);
+			// bound afresh each time, as the leader and its level change; Init(null) drops the old handlers
+			charSlot.Init(null);
 			charSlot.Init(User.charData[0]);
 		}
 		intro.gameObject.SetActive(state == "intro");
 		charSelect.gameObject.SetActive(state == "charSelect");
+		if (state != "charSelect")
+			reborn.gameObject.SetActive(false);
 		townScreen.SetActive(state == "town");
 		jobScreen.SetActive(state == "job");
 		if (state != "battle")

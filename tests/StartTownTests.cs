@@ -238,6 +238,7 @@ public class StartTownTests : TestBase
 		CharData merc = new CharData(CharOriginalData.dict["merc01"], 0);
 		merc.formationPos = 1;
 		User.charData.Add(merc);
+		User.charData.Add(new CharData(CharOriginalData.dict["merc02"], 0) { formationPos = 2, CurrentHp = 0 });
 		host.Go("job");
 		host.Go("town");
 		User.charData[0].CurrentHp = 1;
@@ -444,5 +445,11 @@ public class StartTownTests : TestBase
 		Assert.Equal(0, User.charData[0].Level);
 		Assert.Equal(15, (int)User.charData[0].stat.atk);
 		Assert.Null(User.charData[0].atkItem);
+
+		User.charData[0].Level = 99;
+		User.DiaNum = 40;
+		host.templeReborn.ButtonAct_Rebirth();
+		host.Press<DialogueReborn>(0);
+		Assert.True(host.reborn.rebornButton.interactable);
 	}
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -43,6 +44,14 @@ public class SystemTests : TestBase
 		Assert.Equal(string.Format("LV <color=lime>2</color> ATK<color=yellow>+{0}</color> DEF<color=yellow>+{1}</color> CON<color=yellow>+{2}</color>",
 			ally.stat.atk - a0.atk, ally.stat.def - a0.def, ally.stat.con - a0.con), toast.levelUpText.text);
 		Assert.Equal("2", slot.lvText.text);
+		Assert.Equal("2", host.charSlot.lvText.text);
+
+		Back();
+		Assert.False(screen.gameObject.activeSelf);
+		int hp = leader.stat.hp;
+		leader.Exp += Mathf.CeilToInt(host.data.appData.reqExpAtLevel.Evaluate(1));
+		Assert.True(screen.gameObject.activeSelf);
+		Assert.True(leader.stat.hp > hp);
 	}
 
 	// Exp for several levels at once raises each of them and keeps the rest.
@@ -65,6 +74,7 @@ public class SystemTests : TestBase
 	{
 		StartInTown();
 		host.EnterTower("tower01", 99);
+		int dia = User.DiaNum;
 		TowerData td = User.GetTowerData("tower01");
 		for (int i = 19; i < 25; i++)
 			td.tileData[i].tileType = FloorTileType.Empty;
@@ -74,6 +84,8 @@ public class SystemTests : TestBase
 		host.Run(1);
 		WinBattle();
 		Assert.Equal("town", host.State);
+		Assert.Equal(dia + 10, User.DiaNum);
+		Assert.True(User.inventory.Last().GetOriginal().isBossItem);
 		TowerRecord r = td.towerRecord;
 		Assert.Equal(1, (int)r.towerClearNum);
 		Assert.True(r.lastTowerClearTime > 1f);
@@ -297,21 +309,16 @@ public class SystemTests : TestBase
 	[Fact]
 	public void J28_Effects()
 	{
-		FieldBGMoveAnim bg = EngineHost.CreateSceneObject<FieldBGMoveAnim>("bg", null, false);
-		foreach (Transform a in new Transform[] { bg.bgAnchor, bg.fwdAnchor })
-		{
-			GameObject sp = new GameObject("sp");
-			sp.transform.SetParent(a);
-			sp.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("bg");
-		}
-		bg.gameObject.SetActive(true);
-		bg.AnimBG(6);
-		host.Run(0.5f);
-		Assert.InRange(bg.fwdAnchor.localPosition.x, -1.99f, -0.01f);
-		host.Run(0.6f);
-		Assert.Equal(-0.5f, bg.bgAnchor.localPosition.x, 3);
-		Assert.Equal(-2f, bg.fwdAnchor.localPosition.x, 3);
-		bg.AnimBG(6);
+		StartInTown();
+		host.EnterTower("tower01", 0);
+		host.Walk(19);
+		FieldBGMoveAnim bg = FieldControl.Instance.bgAnim;
+		host.Run(0.25f);
+		Assert.InRange(bg.fwdAnchor.localPosition.x, -1.6f, -0.01f);
+		host.Run(0.3f);
+		Assert.Equal(-5f / 12, bg.bgAnchor.localPosition.x, 3);
+		Assert.Equal(-5f / 3, bg.fwdAnchor.localPosition.x, 3);
+		bg.AnimBG(7);
 		host.Run(1.1f);
 		Assert.Equal(-1f, bg.bgAnchor.localPosition.x, 3);
 		Assert.Equal(-(4f % (100f / 48)), bg.fwdAnchor.localPosition.x, 3);

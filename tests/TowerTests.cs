@@ -107,6 +107,7 @@ public class TowerTests : TestBase
 		Assert.Equal("job01", (string)User.currentJob);
 		Assert.True(DCAchievementManager.Instance.GetAchieveEntityByName("getJob").isComplete);
 		Assert.Equal(10, Leader.CurrentHp);
+		Assert.Equal("10", host.charSlot.hpText.text);
 		Assert.Equal(2, User.charData.Count);
 
 		int gold = User.GoldNum, dia = User.DiaNum;

@@ -356,7 +356,8 @@ namespace UnityEngine
 		};
 
 		// gives every unset serialized Component / GameObject field a new child carrying it, as a scene would
-		static void Fill(Component c, int depth)
+		// fills unset serialized reference fields with new children, as a scene file would hold them
+		public static void Fill(Component c, int depth = 0)
 		{
 			if (depth >= 4) return;
 			foreach (var f in Fields(c.GetType()))
