@@ -156,7 +156,9 @@ public class GameHost
 		Prefab<DialogueBlessing>("dlgBlessing");
 		Prefab<DialogueInvestResult>("dlgInvestResult");
 		DialogueQuickResurrect resurrect = Prefab<DialogueQuickResurrect>("dlgQuickResurrect");
-		resurrect.costControl = new DCCostControl[] { resurrect.gameObject.AddComponent<DCCostControl>() };
+		DCCostControl resurrectCost = resurrect.gameObject.AddComponent<DCCostControl>();
+		EngineHost.Fill(resurrectCost);
+		resurrect.costControl = new DCCostControl[] { resurrectCost };
 		resurrect.confirmDlg.AddComponent<DialogueSimple>();
 		Prefab<DialogueReborn>("dlgReborn");
 		Prefab<DialogueSimple>("dlgRecovery");

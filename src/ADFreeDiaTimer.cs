@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Free dia period: the ad reward is due once the saved next time has passed.
@@ -10,7 +9,6 @@ public class ADFreeDiaTimer : MonoBehaviour {
 	public static ADFreeDiaTimer Instance;
 
 	public int minutes = 60;
-	public Text timeText;
 
 	void Awake() {
 		Instance = this;
@@ -21,8 +19,6 @@ public class ADFreeDiaTimer : MonoBehaviour {
 	/// </summary>
 	public TimerState state {
 		get {
-			if (DataClass.Instance == null)
-				return TimerState.running;
 			return DCUtility.GetTimerState(DataClass.Instance.userData.nextADFreeDiaTime);
 		}
 	}
@@ -32,16 +28,8 @@ public class ADFreeDiaTimer : MonoBehaviour {
 	}
 
 	void StartTimer(int period) {
-		if (DataClass.Instance == null)
-			return;
-
 		DateTime now = DateTime.Now;
 		DataClass.Instance.userData.lastADFreeDiaTime = now.ToOADate();
 		DataClass.Instance.userData.nextADFreeDiaTime = now.AddMinutes(period).ToOADate();
-	}
-
-	void Update() {
-		if (timeText != null && DataClass.Instance != null)
-			timeText.text = DCUtility.RemainTimeText(DataClass.Instance.userData.nextADFreeDiaTime);
 	}
 }

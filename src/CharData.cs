@@ -91,10 +91,7 @@ public class CharData {
 	// screen); OnLevelChange fires after, so listeners can show the gain.
 	void LevelUp() {
 		level++;
-		if (GameControl.Instance != null)
-			GameControl.Instance.CharLevelUp(this);
-		else
-			RandomLevelUp();
+		GameControl.Instance.CharLevelUp(this);
 		OnLevelChange.doAction(level);
 	}
 

@@ -133,7 +133,9 @@ public class CharSelect : MonoBehaviour {
 				
 				bonusAmount = 3;
 			} else {
-				if (ud.GetFlag("charSelectType") == 0)
+				// This checks the flag "charSeletType", a different key from "charSelectType" used
+				// elsewhere.
+				if (ud.GetFlag("charSeletType") == 0)
 					atkBtn.interactable = true;
 			}
 			
@@ -156,7 +158,7 @@ public class CharSelect : MonoBehaviour {
 				
 				bonusAmount = 3;
 			} else {
-				if (ud.GetFlag("charSelectType") == 0)
+				if (ud.GetFlag("charSeletType") == 0)
 					defBtn.interactable = true;
 			}
 			bonusAmount += ud.rebirthDefBonus;
@@ -178,7 +180,7 @@ public class CharSelect : MonoBehaviour {
 				
 				bonusAmount = 3;
 			} else {
-				if (ud.GetFlag("charSelectType") == 0)
+				if (ud.GetFlag("charSeletType") == 0)
 					conBtn.interactable = true;
 			}
 			bonusAmount += ud.rebirthConBonus;

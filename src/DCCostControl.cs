@@ -20,14 +20,9 @@ public class DCCostControl : MonoBehaviour {
 			cost = value;
 			DCCostType type = cost == null ? DCCostType.notAvailable : cost.type;
 
-			if (goldObj != null)
-				goldObj.SetActive(type == DCCostType.gold);
+			goldObj.SetActive(type == DCCostType.gold);
 			// crystal is the same value as dia.
-			if (diaObj != null)
-				diaObj.SetActive(type == DCCostType.dia);
-
-			if (amountText == null)
-				return;
+			diaObj.SetActive(type == DCCostType.dia);
 
 			if (type == DCCostType.free)
 				amountText.text = Localization.Get("free");

@@ -8,12 +8,7 @@ public class DCTab : MonoBehaviour {
 	/// Shows tab index only; an index outside the array hides them all.
 	/// </summary>
 	public void TabSelect(int index) {
-		if (tabs == null)
-			return;
-
-		for (int i = 0; i < tabs.Length; i++) {
-			if (tabs[i] != null)
-				tabs[i].SetActive(i == index);
-		}
+		for (int i = 0; i < tabs.Length; i++)
+			tabs[i].SetActive(i == index);
 	}
 }

@@ -123,15 +123,5 @@ public static class DCUtility {
 	public static TimerState GetTimerState(double nextTime) {
 		return DateTime.Now.ToOADate() >= nextTime ? TimerState.timeUp : TimerState.running;
 	}
-
-	/// <summary>
-	/// Remaining time as mm:ss, "00:00" when over.
-	/// </summary>
-	public static string RemainTimeText(double nextTime) {
-		TimeSpan left = DateTime.FromOADate(nextTime) - DateTime.Now;
-		if (nextTime <= 0 || left.TotalSeconds <= 0)
-			return "00:00";
-		return string.Format("{0:00}:{1:00}", (int)left.TotalMinutes, left.Seconds);
-	}
 	#endregion
 }

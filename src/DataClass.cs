@@ -77,11 +77,6 @@ public class DataClass : MonoBehaviour {
 	#endregion
 
 	void Awake() {
-		// 하나만 유지
-		if (Instance != null && Instance != this) {
-			Destroy(gameObject);
-			return;
-		}
 		Instance = this;
 
 		LoadDataFiles();
@@ -95,10 +90,7 @@ public class DataClass : MonoBehaviour {
 
 	#region data files
 	static string ReadText(string name) {
-		TextAsset asset = Resources.Load<TextAsset>(name);
-		if (asset == null)
-			throw new InvalidOperationException("missing data file Resources/" + name);
-		return asset.text;
+		return Resources.Load<TextAsset>(name).text;
 	}
 
 	static Dictionary<string, T> LoadDict<T>(string name, Func<T, string> key) {
@@ -141,21 +133,14 @@ public class DataClass : MonoBehaviour {
 			if (j.unlockCond == null)
 				j.unlockCond = new UnlockCondition();
 		}
-		JobData.MakeList();
 	}
 	#endregion
 
 	#region user data
 	void LoadUserData() {
 		userData = null;
-		if (ObscuredPrefs.HasKey("userData")) {
-			try {
-				userData = JsonMapper.ToObject<UserData>(ObscuredPrefs.GetString("userData"));
-			} catch (Exception e) {
-				Debug.LogWarning("userData unreadable, new game: " + e.Message);
-				userData = null;
-			}
-		}
+		if (ObscuredPrefs.HasKey("userData"))
+			userData = JsonMapper.ToObject<UserData>(ObscuredPrefs.GetString("userData"));
 
 		if (userData == null) {
 			userData = new UserData();

@@ -10,7 +10,6 @@ public class ItemOriginalData {
 	public static List<ItemOriginalData> list;
 
 	public string id;
-	public string fullName;
 	public ItemCategory category;
 	public ObscuredBool isBossItem;		// 보스 보상 전용
 	public DCCost standardCost;

@@ -20,11 +20,6 @@ public class MainCamControl : MonoBehaviour {
 
 	void SetCam(Vector3 pos, float size) {
 		Camera cam = GetComponent<Camera>();
-		if (cam == null)
-			cam = Camera.main;
-		if (cam == null)
-			return;
-
 		cam.transform.position = pos;
 		cam.orthographicSize = size;
 	}

@@ -11,9 +11,6 @@ public class MsgTownLvUp : MonoBehaviour {
 	static readonly string[] msgKeys = { "templeLvUp", "shopLvUp", "mercLvUp" };
 
 	public void Init(int type, int level) {
-		if (type < 0 || type >= msgKeys.Length)
-			return;
-
 		// Levels are stored zero-based, so one is added for display.
 		msgText.text = string.Format(Localization.Get(msgKeys[type]), level + 1);
 	}

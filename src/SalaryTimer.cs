@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Job salary period: the salary is due once the saved next time has passed.
@@ -10,7 +9,6 @@ public class SalaryTimer : MonoBehaviour {
 	public static SalaryTimer Instance;
 
 	public int minutes = 60;
-	public Text timeText;
 
 	void Awake() {
 		Instance = this;
@@ -21,8 +19,6 @@ public class SalaryTimer : MonoBehaviour {
 	/// </summary>
 	public TimerState state {
 		get {
-			if (DataClass.Instance == null)
-				return TimerState.running;
 			return DCUtility.GetTimerState(DataClass.Instance.userData.nexSalaryTime);
 		}
 	}
@@ -32,16 +28,8 @@ public class SalaryTimer : MonoBehaviour {
 	}
 
 	void StartTimer(int period) {
-		if (DataClass.Instance == null)
-			return;
-
 		DateTime now = DateTime.Now;
 		DataClass.Instance.userData.lastSalaryTime = now.ToOADate();
 		DataClass.Instance.userData.nexSalaryTime = now.AddMinutes(period).ToOADate();
-	}
-
-	void Update() {
-		if (timeText != null && DataClass.Instance != null)
-			timeText.text = DCUtility.RemainTimeText(DataClass.Instance.userData.nexSalaryTime);
 	}
 }

@@ -1,5 +1,4 @@
 public enum TimerState {
-	none,
 	running,
 	timeUp,
 }

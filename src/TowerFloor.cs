@@ -10,53 +10,19 @@ public class TowerFloor : MonoBehaviour {
 	public static TowerFloor Instance;
 
 	public TileSlot[] tileSlot;
-	// Used to make the 45 slots in Awake when the scene gives none.
-	public TileSlot tilePrefab;
-	public float tileSize = 1f;
-
-	void Awake() {
-		if ((tileSlot == null || tileSlot.Length == 0) && tilePrefab != null)
-			MakeSlots();
-	}
 
 	void OnEnable() {
 		Instance = this;
 		Refresh();
 	}
 
-	void MakeSlots() {
-		tileSlot = new TileSlot[45];
-		for (int i = 0; i < 45; i++) {
-			TileSlot slot = (TileSlot)Instantiate(tilePrefab);
-			slot.name = "tile" + i;
-			slot.gameObject.SetActive(true);
-			slot.transform.SetParent(transform, false);
-			slot.transform.localPosition = new Vector3((i % 9 - 4) * tileSize, (2 - i / 9) * tileSize, 0);
-			tileSlot[i] = slot;
-		}
-		// A template laid in the scene is not a tile itself.
-		if (tilePrefab.transform.parent == transform)
-			tilePrefab.gameObject.SetActive(false);
-	}
-
 	#region floor
 	public void Refresh() {
-		if (DataClass.Instance == null || tileSlot == null)
-			return;
-
-		UserData userData = DataClass.Instance.userData;
-		if (string.IsNullOrEmpty(userData.playerPos))
-			return;
-		List<FloorTileData> floor = userData.GetFloorDataPlayerPos();
-		if (floor == null)
-			return;
-
-		for (int i = 0; i < tileSlot.Length && i < floor.Count; i++)
+		List<FloorTileData> floor = DataClass.Instance.userData.GetFloorDataPlayerPos();
+		for (int i = 0; i < tileSlot.Length; i++)
 			tileSlot[i].Init(i, floor[i]);
 
 		GameData gameData = DataClass.Instance.gameData;
-		if (gameData.selectedTileList == null)
-			gameData.selectedTileList = new List<TileSlot>();
 		gameData.selectedTileList.Clear();
 		gameData.playerPosInSelectedTile = 0;
 
@@ -67,16 +33,10 @@ public class TowerFloor : MonoBehaviour {
 	/// Drops the cleared tile's mark and shows it again from its data.
 	/// </summary>
 	public void EffectClear(int pos) {
-		if (tileSlot == null || pos < 0 || pos >= tileSlot.Length)
-			return;
-
 		TileSlot slot = tileSlot[pos];
-		if (slot.fogObj != null)
-			slot.fogObj.SetActive(false);
+		slot.fogObj.SetActive(false);
 
-		List<FloorTileData> floor = DataClass.Instance.userData.GetFloorDataPlayerPos();
-		if (floor != null && pos < floor.Count)
-			slot.Init(pos, floor[pos]);
+		slot.Init(pos, DataClass.Instance.userData.GetFloorDataPlayerPos()[pos]);
 
 		UpdateMarks();
 	}
@@ -86,8 +46,8 @@ public class TowerFloor : MonoBehaviour {
 		List<TileSlot> path = DataClass.Instance.gameData.selectedTileList;
 
 		for (int i = 0; i < tileSlot.Length; i++) {
-			tileSlot[i].SetPlayer(towerData != null && i == towerData.playerPos);
-			tileSlot[i].SetPath(path != null && path.Contains(tileSlot[i]));
+			tileSlot[i].SetPlayer(i == towerData.playerPos);
+			tileSlot[i].SetPath(path.Contains(tileSlot[i]));
 		}
 	}
 	#endregion
@@ -100,11 +60,6 @@ public class TowerFloor : MonoBehaviour {
 	public void SelectTile(TileSlot slot) {
 		GameData gameData = DataClass.Instance.gameData;
 		TowerData towerData = DataClass.Instance.userData.GetTowerDataPlayerPos();
-		if (towerData == null)
-			return;
-
-		if (gameData.selectedTileList == null)
-			gameData.selectedTileList = new List<TileSlot>();
 		List<TileSlot> path = gameData.selectedTileList;
 
 		int at = path.IndexOf(slot);
@@ -130,7 +85,7 @@ public class TowerFloor : MonoBehaviour {
 
 	public void ButtonActMove() {
 		GameData gameData = DataClass.Instance.gameData;
-		if (gameData.selectedTileList == null || gameData.selectedTileList.Count == 0)
+		if (gameData.selectedTileList.Count == 0)
 			return;
 
 		gameData.playerPosInSelectedTile = 0;

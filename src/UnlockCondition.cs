@@ -12,8 +12,7 @@ public class UnlockCondition {
 	public DCCost unlockCost = new DCCost(DCCostType.free, 0);
 
 	/// <summary>
-	/// type "towerClear" (tower id cleared num times), "reborn" (num rebirths), "level" (leader
-	/// level num, counted from 1).
+	/// type "towerClear": tower id cleared num times.
 	/// </summary>
 	[Serializable]
 	public class Cond {
@@ -37,10 +36,6 @@ public class UnlockCondition {
 		switch (cond.type) {
 		case "towerClear":
 			return ud.GetTowerClearNum(cond.id);
-		case "reborn":
-			return ud.gameRecord == null ? 0 : (int)ud.gameRecord.rebornNum;
-		case "level":
-			return ud.charData == null || ud.charData.Count == 0 ? 0 : ud.charData[0].Level + 1;
 		}
 		return 0;
 	}
@@ -54,12 +49,6 @@ public class UnlockCondition {
 			case "towerClear":
 				string tower = TowerOriginalData.dict.ContainsKey(cond.id) ? TowerOriginalData.dict[cond.id].fullName : cond.id;
 				lines.Add(string.Format(Localization.Get("condTowerClear"), Localization.Get(tower), cond.num));
-				break;
-			case "reborn":
-				lines.Add(string.Format(Localization.Get("condReborn"), cond.num));
-				break;
-			case "level":
-				lines.Add(string.Format(Localization.Get("condLevel"), cond.num));
 				break;
 			}
 		}

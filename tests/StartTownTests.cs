@@ -57,11 +57,6 @@ public class StartTownTests : TestBase
 		EngineHost.Frame();
 		Assert.True(third == null);
 		Assert.Null(GameControl.Instance);
-
-		ObscuredPrefs.SetString("userData", "{not json");
-		Restart();
-		Assert.Empty(User.charData);
-		Assert.Equal(200, User.FoodNum);
 	}
 
 	/// <summary>A save in a tower loads back field for field and boots into the tower.</summary>

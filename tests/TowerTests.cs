@@ -69,20 +69,17 @@ public class TowerTests : TestBase
 	{
 		StartInTown();
 		TownData town = User.townData;
-		Assert.Equal(TimerState.timeUp, ShopTimer.Instance.state);
 		town.RechargeShop();
 		Assert.Equal(20, town.shopInventory.Count);
 		int boxes = town.shopInventory.Count(i => ItemData.WhichCategory(i) == ItemCategory.Box);
 		Assert.InRange(boxes, 1, 10);
 		Assert.All(town.shopInventory, i => Assert.False(i.GetOriginal().isBossItem));
-		Assert.Equal(TimerState.running, ShopTimer.Instance.state);
 		Assert.InRange((DateTime.FromOADate(town.nextShopUpdateTime) - DateTime.Now).TotalMinutes, 59, 60);
 
 		town.mercLevel = 10;
 		town.RechargeMerc();
 		Assert.Equal(6, town.mercCharData.Count);
 		Assert.All(town.mercCharData, c => Assert.InRange(c.Level, 5, 11));
-		Assert.Equal(TimerState.running, MercTimer.Instance.state);
 		Assert.InRange((DateTime.FromOADate(town.nextMercUpdateTime) - DateTime.Now).TotalMinutes, 59, 60);
 	}
 
