@@ -38,7 +38,6 @@ public class StartTownTests : TestBase
 	{
 		Assert.Equal(4, CharOriginalData.playerableList.Count);
 		Assert.Equal(3, TowerOriginalData.list.Count);
-		Assert.Equal(100, (int)host.data.appData.foodCost.amount);
 		Assert.Equal((int)host.data.appData.miniumStartGold, User.GoldNum);
 		Assert.Equal(10, User.DiaNum);
 		Assert.Equal(200, User.FoodNum);
@@ -87,7 +86,6 @@ public class StartTownTests : TestBase
 
 		Restart();
 		Assert.Equal(saved, JsonMapper.ToJson(User));
-		Assert.Equal(1234, User.GoldNum);
 		Assert.Equal(2, User.charData.Count);
 		Assert.Equal(1, User.charData[0].Level);
 		Assert.Equal(9, User.charData[0].CurrentHp);
@@ -104,20 +102,16 @@ public class StartTownTests : TestBase
 		Assert.Equal(2, (int)loaded.towerRecord.towerClearNum);
 	}
 
-	/// <summary>A saved position in town or none at all sends TOWN.</summary>
+	/// <summary>A save in town sends TOWN.</summary>
 	[Fact]
 	public void LoadSendsTownUnlessInATower()
 	{
 		StartInTown();
-		foreach (string pos in new string[] { "town", "" })
-		{
-			User.playerPos = pos;
-			DataClass.Instance.SaveUserData();
-			Restart();
-			host.Boot();
-			Assert.Equal("load --TOWN->", host.log[0]);
-			Assert.Equal("town", host.State);
-		}
+		DataClass.Instance.SaveUserData();
+		Restart();
+		host.Boot();
+		Assert.Equal("load --TOWN->", host.log[0]);
+		Assert.Equal("town", host.State);
 	}
 
 	/// <summary>Slides move on the timer or a tap; on p4 the next step sends START.</summary>

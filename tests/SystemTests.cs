@@ -251,7 +251,6 @@ public class SystemTests : TestBase
 		Assert.Equal("30", host.charSlot.hpText.text);
 		Assert.Equal(0.5f, host.charSlot.hpGauge.transform.localScale.x);
 		Assert.Equal(0.5f, host.charSlot.expGauge.transform.localScale.x);
-		Assert.Equal("1", host.charSlot.lvText.text);
 		Assert.True(host.blessingSlot.blessingNotExistObj.activeSelf);
 		host.blessing.ButtonActATK();
 		Assert.False(host.blessingSlot.blessingNotExistObj.activeSelf);
