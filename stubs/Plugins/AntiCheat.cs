@@ -13,7 +13,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 	}
 
 	[Serializable]
-	public struct ObscuredInt : IEquatable<ObscuredInt>, IFormattable
+	public struct ObscuredInt : IFormattable
 	{
 		int key, hidden;
 		ObscuredInt(int v) { key = (int)ObscuredKey.Next(); hidden = v ^ key; }
@@ -24,16 +24,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static ObscuredInt operator ++(ObscuredInt o) { return o.Value + 1; }
 		public static ObscuredInt operator --(ObscuredInt o) { return o.Value - 1; }
 
-		public bool Equals(ObscuredInt o) { return Value == o.Value; }
-		public override bool Equals(object o) { return o is ObscuredInt x ? Equals(x) : o is int i && Value == i; }
-		public override int GetHashCode() { return Value.GetHashCode(); }
 		public override string ToString() { return Value.ToString(); }
-		public string ToString(string format) { return Value.ToString(format); }
 		public string ToString(string format, IFormatProvider p) { return Value.ToString(format, p); }
 	}
 
 	[Serializable]
-	public struct ObscuredFloat : IEquatable<ObscuredFloat>, IFormattable
+	public struct ObscuredFloat
 	{
 		int key, hidden;
 		ObscuredFloat(float v) { key = (int)ObscuredKey.Next(); hidden = BitConverter.SingleToInt32Bits(v) ^ key; }
@@ -41,19 +37,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredFloat(float v) { return new ObscuredFloat(v); }
 		public static implicit operator float(ObscuredFloat o) { return o.Value; }
-		public static ObscuredFloat operator ++(ObscuredFloat o) { return o.Value + 1; }
-		public static ObscuredFloat operator --(ObscuredFloat o) { return o.Value - 1; }
-
-		public bool Equals(ObscuredFloat o) { return Value.Equals(o.Value); }
-		public override bool Equals(object o) { return o is ObscuredFloat x ? Equals(x) : o is float f && Value.Equals(f); }
-		public override int GetHashCode() { return Value.GetHashCode(); }
-		public override string ToString() { return Value.ToString(); }
-		public string ToString(string format) { return Value.ToString(format); }
-		public string ToString(string format, IFormatProvider p) { return Value.ToString(format, p); }
 	}
 
 	[Serializable]
-	public struct ObscuredDouble : IEquatable<ObscuredDouble>, IFormattable
+	public struct ObscuredDouble
 	{
 		long key, hidden;
 		ObscuredDouble(double v) { key = ObscuredKey.Next(); hidden = BitConverter.DoubleToInt64Bits(v) ^ key; }
@@ -61,19 +48,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredDouble(double v) { return new ObscuredDouble(v); }
 		public static implicit operator double(ObscuredDouble o) { return o.Value; }
-		public static ObscuredDouble operator ++(ObscuredDouble o) { return o.Value + 1; }
-		public static ObscuredDouble operator --(ObscuredDouble o) { return o.Value - 1; }
-
-		public bool Equals(ObscuredDouble o) { return Value.Equals(o.Value); }
-		public override bool Equals(object o) { return o is ObscuredDouble x ? Equals(x) : o is double d && Value.Equals(d); }
-		public override int GetHashCode() { return Value.GetHashCode(); }
-		public override string ToString() { return Value.ToString(); }
-		public string ToString(string format) { return Value.ToString(format); }
-		public string ToString(string format, IFormatProvider p) { return Value.ToString(format, p); }
 	}
 
 	[Serializable]
-	public struct ObscuredBool : IEquatable<ObscuredBool>
+	public struct ObscuredBool
 	{
 		int key, hidden;
 		ObscuredBool(bool v) { key = (int)ObscuredKey.Next(); hidden = (v ? 1 : 0) ^ key; }
@@ -81,15 +59,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredBool(bool v) { return new ObscuredBool(v); }
 		public static implicit operator bool(ObscuredBool o) { return o.Value; }
-
-		public bool Equals(ObscuredBool o) { return Value == o.Value; }
-		public override bool Equals(object o) { return o is ObscuredBool x ? Equals(x) : o is bool b && Value == b; }
-		public override int GetHashCode() { return Value.GetHashCode(); }
-		public override string ToString() { return Value.ToString(); }
 	}
 
 	[Serializable]
-	public sealed class ObscuredString : IEquatable<ObscuredString>
+	public sealed class ObscuredString
 	{
 		const string fixedKey = "stand-in";
 		[SerializeField] string key;	// fields, not readonly: the engine copies them with the object
@@ -122,10 +95,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return a.Value == b.Value;
 		}
 		public static bool operator !=(ObscuredString a, ObscuredString b) { return !(a == b); }
-
-		public bool Equals(ObscuredString o) { return this == o; }
-		public override bool Equals(object o) { return o is ObscuredString x ? this == x : o is string s && Value == s; }
-		public override int GetHashCode() { return Value.GetHashCode(); }
-		public override string ToString() { return Value; }
 	}
 }

@@ -121,19 +121,16 @@ public class AndroidInAppPurchaseManager : EventDispatcher
 /// Shows nothing: keeps the last message for the host.
 public class AndroidMessage
 {
-	public static string lastTitle, lastMessage;
-
-	public string title, message;
+	public static string lastMessage;
 
 	static AndroidMessage()
 	{
-		EngineHost.Cleared += () => { lastTitle = null; lastMessage = null; };
+		EngineHost.Cleared += () => { lastMessage = null; };
 	}
 
 	public static AndroidMessage Create(string title, string message)
 	{
-		lastTitle = title;
 		lastMessage = message;
-		return new AndroidMessage { title = title, message = message };
+		return new AndroidMessage();
 	}
 }

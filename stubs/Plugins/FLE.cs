@@ -7,15 +7,11 @@ namespace UnionAssets.FLE
 {
 	public class CEvent
 	{
-		public string name;
 		public object data;
-		public EventDispatcher dispatcher;
 
 		public CEvent(string name, object data, EventDispatcher dispatcher)
 		{
-			this.name = name;
 			this.data = data;
-			this.dispatcher = dispatcher;
 		}
 	}
 
@@ -40,7 +36,6 @@ namespace UnionAssets.FLE
 
 		public void addEventListener(string name, Action handler) { Add(name, handler); }
 		public void addEventListener(string name, Action<CEvent> handler) { Add(name, handler); }
-		public void removeEventListener(string name, Action handler) { Remove(name, handler); }
 		public void removeEventListener(string name, Action<CEvent> handler) { Remove(name, handler); }
 
 		/// Calls the listeners registered when the dispatch starts (they may add or remove others).

@@ -37,7 +37,6 @@ namespace PathologicalGames
 
 		public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot) { return Spawn(prefab.transform, pos, rot, null); }
 		public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot, Transform parent) { return Spawn(prefab.transform, pos, rot, parent); }
-		public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) { return Spawn(prefab, pos, rot, null); }
 
 		public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent)
 		{

@@ -8,10 +8,8 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; }
-		public override string ToString() => text;
 	}
 
 	public class AudioClip : Object
@@ -24,11 +22,8 @@ namespace UnityEngine
 		// host side: the name of the last clip played by any source
 		public static string lastPlayed;
 		public AudioClip clip { get; set; }
-		public float volume { get; set; } = 1;
 		public float pitch { get; set; } = 1;
-		public bool loop { get; set; }
 		public void Play() { if (clip != null) lastPlayed = clip.name; }
-		public void Stop() { }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume = 1) { if (c != null) lastPlayed = c.name; }
 	}
 
@@ -36,7 +31,6 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-		public static Object Load(string path) => Load(path, typeof(Object));
 		public static Object Load(string path, Type t)
 		{
 			foreach (var kv in cache) if (kv.Key.Item1 == path && t.IsAssignableFrom(kv.Key.Item2) && kv.Value) return kv.Value;

@@ -15,13 +15,9 @@ namespace UnityEngine
 		public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
 		public bool CompareTag(string t) => go.tag == t;
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type t) => go.GetComponent(t);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 		public void SendMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.SendMessage(method, value, o);
-		public void SendMessage(string method, SendMessageOptions o) => go.SendMessage(method, o);
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(method, value, o);
 	}
 
 	public class Behaviour : Component
@@ -47,14 +43,11 @@ namespace UnityEngine
 			var e = EngineHost.Call(this, m, value, false) as IEnumerator;
 			return e == null ? null : EngineHost.StartRoutine(this, e, method);
 		}
-		public void StopCoroutine(Coroutine c) { if (c != null && c.owner == this) EngineHost.Stop(c); }
-		public void StopCoroutine(IEnumerator e) => StopWhere(c => c.root == e);
-		public void StopCoroutine(string method) => StopWhere(c => c.method == method);
 		public void StopAllCoroutines() => StopWhere(c => true);
 		void StopWhere(Func<Coroutine, bool> f) { foreach (var c in EngineHost.running.ToArray()) if (c.owner == this && f(c)) EngineHost.Stop(c); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform par;
 		internal List<Transform> kids = new List<Transform>();
@@ -90,10 +83,8 @@ namespace UnityEngine
 			get => par == null ? localRotation : par.rotation * localRotation;
 			set => localRotation = par == null ? value : Quaternion.Inverse(par.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
 		public Transform parent { get => par; set => SetParent(value, true); }
-		public Transform root => par == null ? this : par.root;
 		public int childCount => kids.Count;
 		public Transform GetChild(int i) => kids[i];
 		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.par) if (t == p) return true; return false; }
@@ -107,7 +98,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -138,7 +128,6 @@ namespace UnityEngine
 	{
 		public Vector2 sizeDelta = new Vector2(100, 100), anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 		internal override void CopyFrom(Transform t)
 		{
 			base.CopyFrom(t);

@@ -12,9 +12,7 @@ namespace UnityEngine
 		public Transform transform { get; internal set; }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public GameObject gameObject => this;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -26,7 +24,6 @@ namespace UnityEngine
 
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && !dying && !destroyed && (transform.parent == null ? !asset : transform.parent.gameObject.activeInHierarchy);
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool v)
 		{
@@ -83,12 +80,6 @@ namespace UnityEngine
 		{
 			if (!EngineHost.Send(this, method, value, hasArg) && o == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + method + " has no receiver!");
-		}
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			foreach (var go in GetComponentsInChildren<Transform>(true).Select(t => t.gameObject)) any |= EngineHost.Send(go, method, value, true);
-			if (!any && o == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + method + " has no receiver!");
 		}
 
 		static IEnumerable<GameObject> Live => EngineHost.all.Where(g => g.activeInHierarchy).ToArray();

@@ -10,7 +10,7 @@ namespace UnityEngine
 		static int nextId;
 		readonly int id = ++nextId;
 		string objName = "";
-		internal bool destroyed, dying, persistent;
+		internal bool destroyed, dying;
 
 		public virtual string name { get => objName; set => objName = value; }
 		public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -23,15 +23,10 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) => !IsNull(o);
 
 		public static void Destroy(Object o, float t = 0) { if (!IsNull(o)) EngineHost.pending.Add((o, Time.time + t)); }
-		public static void DontDestroyOnLoad(Object o) { if (!IsNull(o)) o.persistent = true; }
+		public static void DontDestroyOnLoad(Object o) { }
 
 		public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original, null, false, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineHost.Clone(original, parent, false, null);
-		public static T Instantiate<T>(T original, Transform parent, bool worldStays) where T : Object => (T)EngineHost.Clone(original, parent, worldStays, null);
-		public static T Instantiate<T>(T original, Vector3 pos, Quaternion rot) where T : Object => (T)EngineHost.Clone(original, null, true, (pos, rot));
 		public static T Instantiate<T>(T original, Vector3 pos, Quaternion rot, Transform parent) where T : Object => (T)EngineHost.Clone(original, parent, true, (pos, rot));
-		public static Object Instantiate(Object original) => EngineHost.Clone(original, null, false, null);
-		public static Object Instantiate(Object original, Vector3 pos, Quaternion rot) => EngineHost.Clone(original, null, true, (pos, rot));
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();

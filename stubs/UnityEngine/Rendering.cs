@@ -55,14 +55,10 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 	}
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; } = Vector3.one;
-		public override Bounds bounds => Box(transform, center, size);
 		internal static Bounds Box(Transform t, Vector3 c, Vector3 s)
 		{
 			Vector3 l = t.lossyScale, z = Vector3.Scale(s, l);
@@ -113,9 +109,8 @@ namespace UnityEngine
 	[Serializable]
 	public struct Keyframe
 	{
-		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+		public float time, value;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	[Serializable]
@@ -124,7 +119,7 @@ namespace UnityEngine
 		Keyframe[] k = new Keyframe[0];
 		public AnimationCurve() { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-		public Keyframe[] keys { get => (Keyframe[])k.Clone(); set => k = (value ?? new Keyframe[0]).OrderBy(x => x.time).ToArray(); }
+		public Keyframe[] keys { set => k = (value ?? new Keyframe[0]).OrderBy(x => x.time).ToArray(); }
 		// linear between keys, clamped outside them, 0 without keys
 		public float Evaluate(float t)
 		{

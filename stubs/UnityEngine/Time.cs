@@ -16,14 +16,14 @@ namespace UnityEngine
 		internal static void Reset() { time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began }
 
 	public struct Touch
 	{
 		public TouchPhase phase { get; set; }
 	}
 
-	public enum KeyCode { None = 0, Escape = 27, X = 120, Z = 122 }
+	public enum KeyCode { Escape = 27, X = 120, Z = 122 }
 
 	public static class Input
 	{
@@ -36,12 +36,11 @@ namespace UnityEngine
 		public static Touch[] touches => (Touch[])ts.Clone();
 		// host side: valid until the end of the next EngineHost.Frame
 		public static void SetKeyDown(KeyCode k) => keys.Add(k);
-		public static void SetMouseButtonDown(int b) => buttons.Add(b);
 		public static void SetTouches(params Touch[] t) => ts = t ?? new Touch[0];
 		internal static void Reset() { keys.Clear(); buttons.Clear(); ts = new Touch[0]; }
 	}
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log, Exception }
 
 	public static class Application
 	{
@@ -85,8 +84,6 @@ namespace UnityEngine
 			if (!unityLogger.logEnabled) return;
 			if (t == LogType.Log) Console.WriteLine(s); else Console.Error.WriteLine(t + ": " + s);
 		}
-		public static void Log(object m) => Write(m, LogType.Log);
-		public static void Log(object m, Object context) => Write(m, LogType.Log);
 		public static void LogWarning(object m) => Write(m, LogType.Warning);
 		public static void LogWarning(object m, Object context) => Write(m, LogType.Warning);
 		public static void LogError(object m) => Write(m, LogType.Error);
