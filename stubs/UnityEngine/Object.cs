@@ -23,7 +23,7 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) => !IsNull(o);
 
 		public static void Destroy(Object o, float t = 0) { if (!IsNull(o)) EngineHost.pending.Add((o, Time.time + t)); }
-		public static void DontDestroyOnLoad(Object o) { }
+		public static void DontDestroyOnLoad(Object o) { } // one scene only: nothing is unloaded
 
 		public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original, null, false, null);
 		public static T Instantiate<T>(T original, Vector3 pos, Quaternion rot, Transform parent) where T : Object => (T)EngineHost.Clone(original, parent, true, (pos, rot));
