@@ -30,13 +30,10 @@ public class TowerFloor : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Drops the cleared tile's mark and shows it again from its data.
+	/// Shows the cleared tile again from its data, which drops its mark.
 	/// </summary>
 	public void EffectClear(int pos) {
-		TileSlot slot = tileSlot[pos];
-		slot.fogObj.SetActive(false);
-
-		slot.Init(pos, DataClass.Instance.userData.GetFloorDataPlayerPos()[pos]);
+		tileSlot[pos].Init(pos, DataClass.Instance.userData.GetFloorDataPlayerPos()[pos]);
 
 		UpdateMarks();
 	}
