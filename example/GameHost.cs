@@ -616,8 +616,7 @@ public class GameHost
 		if (User.charData != null && User.charData.Count > 0)
 		{
 			hud.SetActive(true);
-			// bound afresh each time, as the leader and its level change; Init(null) drops the old handlers
-			charSlot.Init(null);
+			// bound afresh each time, as the leader and its level change
 			charSlot.Init(User.charData[0]);
 		}
 		intro.gameObject.SetActive(state == "intro");

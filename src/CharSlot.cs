@@ -18,7 +18,7 @@ public class CharSlot : MonoBehaviour
 	/// </summary>
 	public void Init(CharData data)
 	{
-		if(data != charData && charData != null)
+		if(charData != null)
 		{
 			charData.OnCurrentHpChange.OnAction -= UpdateHP;
 			charData.OnExpChange.OnAction -= UpdateExp;

@@ -60,12 +60,12 @@ public class FieldBGMoveAnim : MonoBehaviour
 		while(i < 1)
 		{
 			i += Time.deltaTime * speed;
-			UpdateBG(Vector3.Slerp(fromPos,toPos,i).x);
+			// Kept at the shown position, so an interrupting slide starts from where this one stopped.
+			currentPos = Vector3.Slerp(fromPos,toPos,i).x;
+			UpdateBG(currentPos);
 			yield return null;
 		}
 
-		// Only reached when the slide finishes; if interrupted, currentPos stays at the old start
-		// value.
 		currentPos = objectPos;
 	}
 }

@@ -130,6 +130,8 @@ public class HealBuySlot : MonoBehaviour
 
 			if(ToasterMessage.Instance != null)
 				ToasterMessage.Instance.SetSimpleMessage(Localization.Get("recoveryAll"),"alarm");
+
+			DataClass.Instance.SaveUserData();
 		}
 		else
 		{

@@ -166,6 +166,8 @@ public class GameControl : MonoBehaviour {
 
         if(userData.charData[0].defItem != null)
             userData.inventory.Add(userData.charData[0].defItem);
+        userData.charData[0].atkItem = null;
+        userData.charData[0].defItem = null;
 
         if (userData.towerData != null)
         {

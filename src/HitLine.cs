@@ -9,7 +9,7 @@ public class HitLine : MonoBehaviour
 	private int renderPoint;
 
 	private float startTime;
-	private float lineXsize;
+	private float[] lineXsize;
 
 	/// <summary>
 	/// Starts a new set of lines; slot 0 takes this segment and the other anchors are hidden until
@@ -20,13 +20,14 @@ public class HitLine : MonoBehaviour
 		renderPoint = 0;
 		// Casting to Vector2 drops z so the angle is measured in the screen plane only.
 		Vector3 cross = (Vector2)toPos-(Vector2)fromPos;
-		lineXsize = Vector2.Distance(fromPos,toPos);
+		lineXsize = new float[anchor.Length];
+		lineXsize[0] = Vector2.Distance(fromPos,toPos);
 		float angle = Vector3.Angle(cross, Vector3.right);
 
 		// Vector3.Angle is unsigned (0 to 180), so the sign is taken from whether the target is
 		// above or below the origin.
 		anchor[0].transform.localEulerAngles = new Vector3(0,0,fromPos.y<toPos.y?angle:-angle);
-		anchor[0].transform.localScale = new Vector3(lineXsize,1,1);
+		anchor[0].transform.localScale = new Vector3(lineXsize[0],1,1);
 		anchor[0].color = color;
 
 		startTime = Time.time;
@@ -50,11 +51,11 @@ public class HitLine : MonoBehaviour
 			return;
 
 		Vector3 cross = (Vector2)toPos-(Vector2)fromPos;
-		lineXsize = Vector2.Distance(fromPos,toPos);
+		lineXsize[renderPoint] = Vector2.Distance(fromPos,toPos);
 		float angle = Vector3.Angle(cross, Vector3.right);
 
 		anchor[renderPoint].transform.localEulerAngles = new Vector3(0,0,fromPos.y<toPos.y?angle:-angle);
-		anchor[renderPoint].transform.localScale = new Vector3(lineXsize,1,1);
+		anchor[renderPoint].transform.localScale = new Vector3(lineXsize[renderPoint],1,1);
 		anchor[renderPoint].color = color;
 
 		if(renderPoint < anchor.Length)
@@ -63,9 +64,9 @@ public class HitLine : MonoBehaviour
 
 	void Update()
 	{
-		// Every shown segment is scaled with the last segment's length, so all lines grow by the
-		// same curve from the Init time.
+		// Every shown segment is scaled with its own length, and all lines grow by the same curve
+		// from the Init time.
 		for(int i=0;i<renderPoint;i++)
-			anchor[i].transform.localScale = new Vector3(lineXsize * scaleCurve.Evaluate(Time.time - startTime),1,1);
+			anchor[i].transform.localScale = new Vector3(lineXsize[i] * scaleCurve.Evaluate(Time.time - startTime),1,1);
 	}
 }

@@ -247,6 +247,9 @@ public class UserData {
 			if (TowerOriginalData.dict.ContainsKey(playerPos) == false) {
 				return null;
 			}
+			if (towerData == null) {
+				towerData = new List<TowerData> ();
+			}
 			towerData.Add(new TowerData(TowerOriginalData.dict[playerPos]));
 			tData = GetTowerData(playerPos);
 		}

@@ -65,13 +65,13 @@ public class PartyTeam : MonoBehaviour {
 		}
 
 		else if (GameControl.Instance.fsm.ActiveStateName == "battle") {
-			if (slot.charData == DataClass.Instance.userData.charData[0])
-				DataClass.Instance.userData.gameRecord.deathNum ++;
-
 			// A member already queued is not added twice, so a second death report for it does
 			// nothing.
 			if (dieSlot.Contains(slot.charData))
 				return;
+			if (slot.charData == DataClass.Instance.userData.charData[0])
+				DataClass.Instance.userData.gameRecord.deathNum ++;
+
 			dieSlot.Add(slot.charData);
 			// Only the first death in a run starts a prompt; later deaths wait in dieSlot until
 			// SelectResurrect moves on to them.

@@ -407,6 +407,8 @@ public class StartTownTests : TestBase
 		Assert.Equal("charSelect", host.State);
 		Assert.Contains(sword, User.inventory);
 		Assert.Contains(armor, User.inventory);
+		Assert.Null(leader.atkItem);
+		Assert.Null(leader.defItem);
 		Assert.Equal(0, (int)td.currentFloorNum);
 		Assert.Equal(18, (int)td.playerPos);
 		Assert.Equal(FloorTileType.DownStair, td.tileData[18].tileType);

@@ -251,6 +251,12 @@ public class SystemTests : TestBase
 		Assert.Equal("30", host.charSlot.hpText.text);
 		Assert.Equal(0.5f, host.charSlot.hpGauge.transform.localScale.x);
 		Assert.Equal(0.5f, host.charSlot.expGauge.transform.localScale.x);
+		// bound again to the same leader, as each screen does, then to another: the leader no longer writes to it
+		CharData ally = new CharData(CharOriginalData.dict["merc01"], 0);
+		host.charSlot.Init(leader);
+		host.charSlot.Init(ally);
+		leader.CurrentHp = 1;
+		Assert.Equal(ally.CurrentHp.ToString(), host.charSlot.hpText.text);
 		Assert.True(host.blessingSlot.blessingNotExistObj.activeSelf);
 		host.blessing.ButtonActATK();
 		Assert.False(host.blessingSlot.blessingNotExistObj.activeSelf);
@@ -338,7 +344,7 @@ public class SystemTests : TestBase
 		line.Add(Vector3.zero, new Vector3(6, -8, 0), Color.blue);
 		Assert.Equal(-53.13f, line.anchor[1].transform.localEulerAngles.z, 2);
 		host.Run(0.3f);
-		Assert.Equal(10f, line.anchor[0].transform.localScale.x, 3);
+		Assert.Equal(5f, line.anchor[0].transform.localScale.x, 3);
 		Assert.Equal(10f, line.anchor[1].transform.localScale.x, 3);
 		Assert.Equal(Vector3.zero, line.anchor[2].transform.localScale);
 
