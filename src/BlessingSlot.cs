@@ -51,7 +51,7 @@ public class BlessingSlot : MonoBehaviour {
 
 	bool UpdateBlessingText(Text text , BlessingData data)
 	{
-        if (data == null || data.type == BlessingType.NONE)
+        if (data == null || data.type == BlessingType.None)
         {
             text.gameObject.SetActive(false);
             return false;

@@ -51,7 +51,7 @@ public class StatEffect : MonoBehaviour
 	{
 		UserData userData = DataClass.Instance.userData;
 
-		if(userData.blessingNormal == null || userData.blessingNormal.type == BlessingType.null_)
+		if(userData.blessingNormal == null || userData.blessingNormal.type == BlessingType.None)
 			return;
 
 		blessingNormalText.text = string.Format("{0}+{1}",Localization.Get(userData.blessingNormal.type.ToString()),userData.blessingNormal.val);
@@ -63,7 +63,7 @@ public class StatEffect : MonoBehaviour
 	{
 		UserData userData = DataClass.Instance.userData;
 
-		if(userData.blessingSpecial == null || userData.blessingSpecial.type == BlessingType.null_)
+		if(userData.blessingSpecial == null || userData.blessingSpecial.type == BlessingType.None)
 			return;
 
 		blessingSpecialText.text = string.Format("{0}x{1}",Localization.Get(userData.blessingSpecial.type.ToString()),userData.blessingSpecial.val);

@@ -94,7 +94,7 @@ public class TempleBlessing : MonoBehaviour {
 	void BlessingNormalAdjust(BlessingType bType) {
 		// Only one normal blessing can be active at a time; an active one makes the player confirm
 		// before it is replaced.
-		if (ud.blessingNormal != null && ud.blessingNormal.type != BlessingType.none) {
+		if (ud.blessingNormal != null && ud.blessingNormal.type != BlessingType.None) {
 			Dialogue dlg = GameObjectProvider.Instance.InstancePrefab("dlg", null, "UIAnchor").GetComponent<Dialogue>();
 			dlg.Init(Localization.Get("blessing")
 			         , null
@@ -151,7 +151,7 @@ public class TempleBlessing : MonoBehaviour {
 	}
 
 	void BlessingSpecialAdjust(BlessingType bType) {
-		if (ud.blessingSpecial != null && ud.blessingSpecial.type != BlessingType.none) {
+		if (ud.blessingSpecial != null && ud.blessingSpecial.type != BlessingType.None) {
 			Dialogue dlg = GameObjectProvider.Instance.InstancePrefab("dlg", null, "UIAnchor").GetComponent<Dialogue>();
 			dlg.Init(Localization.Get("blessing")
 			         , null
