@@ -21,7 +21,6 @@ public class DCCostControl : MonoBehaviour {
 			DCCostType type = cost == null ? DCCostType.notAvailable : cost.type;
 
 			goldObj.SetActive(type == DCCostType.gold);
-			// crystal is the same value as dia.
 			diaObj.SetActive(type == DCCostType.dia);
 
 			if (type == DCCostType.free)

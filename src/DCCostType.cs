@@ -3,5 +3,4 @@ public enum DCCostType {
 	free,
 	gold,
 	dia,
-	crystal = dia,		// 프리미엄 재화의 다른 이름
 }

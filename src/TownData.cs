@@ -191,25 +191,25 @@ public class TownData {
 	}
 	
 	public void InvestShop(DCCost investCost, float multiplier = 1) {
-		// Gold gives 1 exp per 50, rounded up; crystal gives 80 exp each. Example: 300 gold at
+		// Gold gives 1 exp per 50, rounded up; dia gives 80 exp each. Example: 300 gold at
 		// multiplier 1 gives 6 exp. Other cost types give nothing.
 		if (investCost.type == DCCostType.gold)
 			ShopExp += Mathf.CeilToInt((float)(investCost.amount * multiplier) / 50);
-		else if (investCost.type == DCCostType.crystal)
+		else if (investCost.type == DCCostType.dia)
 			ShopExp += Mathf.CeilToInt((float)(investCost.amount * multiplier) * 80);
 	}
 	
 	public void InvestMerc(DCCost investCost, float multiplier = 1) {
 		if (investCost.type == DCCostType.gold)
 			MercExp += Mathf.CeilToInt((float)(investCost.amount * multiplier) / 50);
-		else if (investCost.type == DCCostType.crystal)
+		else if (investCost.type == DCCostType.dia)
 			MercExp += Mathf.CeilToInt((float)(investCost.amount * multiplier) * 80);
 	}
 	
 	public void InvestTemple (DCCost investCost, float multiplier = 1) {
 		if (investCost.type == DCCostType.gold)
 			TempleExp += Mathf.CeilToInt((float)(investCost.amount * multiplier) / 50);
-		else if (investCost.type == DCCostType.crystal)
+		else if (investCost.type == DCCostType.dia)
 			TempleExp += Mathf.CeilToInt((float)(investCost.amount * multiplier) * 80);
 	}
 	

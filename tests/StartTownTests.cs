@@ -327,7 +327,7 @@ public class StartTownTests : TestBase
 		Assert.Equal("Not Enough Gold", Dlg().titleText.text);
 	}
 
-	/// <summary>Cost checks, payments and gains per type; crystal is dia; investing gives exp by type.</summary>
+	/// <summary>Cost checks, payments and gains per type; investing gives exp by type.</summary>
 	[Fact]
 	public void CostRules()
 	{
@@ -339,8 +339,8 @@ public class StartTownTests : TestBase
 		Assert.True(User.IsExistCost(free) && User.ConsumeCost(free));
 		Assert.True(User.ConsumeCost(new DCCost(DCCostType.gold, 100)));
 		Assert.False(User.IsExistCost(new DCCost(DCCostType.gold, 1)) || User.ConsumeCost(new DCCost(DCCostType.gold, 1)));
-		Assert.False(User.ConsumeCost(new DCCost(DCCostType.crystal, 6)));
-		Assert.True(User.ConsumeCost(new DCCost(DCCostType.crystal, 5)));
+		Assert.False(User.ConsumeCost(new DCCost(DCCostType.dia, 6)));
+		Assert.True(User.ConsumeCost(new DCCost(DCCostType.dia, 5)));
 		Assert.Equal(0, User.GoldNum + User.DiaNum);
 		User.AddCost(null);
 		User.AddCost(free);
@@ -352,7 +352,7 @@ public class StartTownTests : TestBase
 
 		TownData town = User.townData;
 		town.templeLevel = town.shopLevel = town.mercLevel = 100;
-		town.InvestTemple(new DCCost(DCCostType.crystal, 1));
+		town.InvestTemple(new DCCost(DCCostType.dia, 1));
 		town.InvestTemple(new DCCost(DCCostType.gold, 101), 2);
 		town.InvestTemple(free);
 		town.InvestShop(new DCCost(DCCostType.dia, 2), 0.5f);
@@ -370,8 +370,8 @@ public class StartTownTests : TestBase
 		StartInTown();
 		TownData town = User.townData;
 		town.shopLevel = town.mercLevel = 9;
-		town.InvestShop(new DCCost(DCCostType.crystal, 2));
-		town.InvestMerc(new DCCost(DCCostType.crystal, 2));
+		town.InvestShop(new DCCost(DCCostType.dia, 2));
+		town.InvestMerc(new DCCost(DCCostType.dia, 2));
 		Assert.Equal(10, town.ShopLevel);
 		Assert.Equal(10, town.MercLevel);
 		Assert.Equal(23, town.ShopExp);
