@@ -117,7 +117,7 @@ public class CharSelect : MonoBehaviour {
 
 		// Bonus buttons can be used only in rebirth mode; the blocks below can change this for
 		// each stat.
-		atkBtn.interactable = conBtn.interactable = defBtn.interactable = DataClass.Instance.userData.GetFlag("charSelectType") == 0 ? true : false;
+		atkBtn.interactable = conBtn.interactable = defBtn.interactable = DataClass.Instance.userData.GetFlag("charSelectType") == 0;
 
 
 		//atk

@@ -33,7 +33,7 @@ public class FoodBuySlot : MonoBehaviour
 		AppData data = DataClass.Instance.appData;
 
 		// Buying is refused at the 300 cap; a purchase below it can push the total over.
-		if(user.FoodNum >= (int)300)
+		if(user.FoodNum >= 300)
 		{
 			// The toast only appears when no other toast is on screen, avoiding stacked messages.
 			if(ToasterMessage.Instance != null && ToasterMessage.Instance.displayAnchor.childCount == 0)

@@ -189,7 +189,6 @@ public class GameControl : MonoBehaviour {
     public void PlayerDefeatTower()
     {
         UserData userData = DataClass.Instance.userData;
-        GameData gameData = DataClass.Instance.gameData;
         TowerData towerData = userData.GetTowerDataPlayerPos();
         TowerRecord record = towerData.towerRecord;
 
@@ -538,7 +537,6 @@ public class GameControl : MonoBehaviour {
     public void BattleEndRecord()
     {
         UserData userData = DataClass.Instance.userData;
-        GameRecord recordData = userData.gameRecord;
         TowerRecord towerRecord = userData.GetTowerDataPlayerPos().towerRecord;
 
 
@@ -711,7 +709,6 @@ public class GameControl : MonoBehaviour {
     public void InterviewEndRecord()
     {
         UserData userData = DataClass.Instance.userData;
-        GameRecord recordData = userData.gameRecord;
         GameData gameData = DataClass.Instance.gameData;
 
         if (userData.blessingNormal != null && userData.blessingNormal.type
@@ -794,11 +791,11 @@ public class GameControl : MonoBehaviour {
 
         // if player dies, he will at least get minimum amount of gold
         if (userData.GoldNum < DataClass.Instance.appData.miniumStartGold)
-            userData.GoldNum = (int)DataClass.Instance.appData.miniumStartGold;
+            userData.GoldNum = DataClass.Instance.appData.miniumStartGold;
 
 
         if(userData.FoodNum <= 0)
-            userData.FoodNum = Mathf.FloorToInt(200);
+            userData.FoodNum = 200;
 
         DataClass.Instance.SaveUserData();
 	}
@@ -881,8 +878,6 @@ public class GameControl : MonoBehaviour {
 	{
         
 
-		bool playerIsPoison = false;
-
 		AppData appData = DataClass.Instance.appData;
 
 		GameData gameData = DataClass.Instance.gameData;
@@ -935,8 +930,6 @@ public class GameControl : MonoBehaviour {
 	{
         
 
-		bool playerIsPoison = false;
-
 		AppData appData = DataClass.Instance.appData;
 
 		GameData gameData = DataClass.Instance.gameData;
@@ -985,8 +978,6 @@ public class GameControl : MonoBehaviour {
 
 	int GetDamageCalculator(int atk, int def, int lev, bool isMobAtk = false)
 	{
-		UserData userData = DataClass.Instance.userData;
-
 		// Damage falls as defence rises relative to level: with atk 100, def 20 and lev 4, the
 		// divisor is 2*5+20 = 30, so the damage is (int)(100 * (1 - 20/30)) = 33. The fraction is
 		// truncated toward zero, and isMobAtk is not read here.
@@ -1041,7 +1032,7 @@ public class GameControl : MonoBehaviour {
 
 		// This is the chance that slot index is the one picked by GetRandomHitIndex. For a party
 		// of two, slot 1 gives 13/23, which is about 0.565.
-		return ((float)hitRateArray [index] / (float)totalNum);
+		return ((float)hitRateArray [index] / totalNum);
 	}
 
 	public void CharLevelUp(CharData data)

@@ -59,7 +59,7 @@ public class GameObjectProvider : MonoBehaviour {
 		if (prefab == null)
 			return null;
 
-		GameObject copy = (GameObject)Instantiate(prefab);
+		GameObject copy = Instantiate(prefab);
 		// The copy keeps the prefab's name so lookups by name (e.g. the back key) still work.
 		copy.name = prefab.name;
 		if (parent != null)

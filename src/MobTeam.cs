@@ -80,13 +80,13 @@ public class MobTeam : MonoBehaviour {
 		{
 			if(i == 0){
 				if(gd.currentParty[i].Level < 99){
-		    	    gd.currentParty[i].Exp += Mathf.CeilToInt(ep / (float)gd.currentParty.Count);
+		    	    gd.currentParty[i].Exp += Mathf.CeilToInt(ep / gd.currentParty.Count);
 				}else{
 					gd.currentParty[i].Exp = 0;
 				}
 			}else{
 				if(gd.currentParty[i].Level < 499){
-		    	    gd.currentParty[i].Exp += Mathf.CeilToInt(ep / (float)gd.currentParty.Count);
+		    	    gd.currentParty[i].Exp += Mathf.CeilToInt(ep / gd.currentParty.Count);
 				}else{
 					gd.currentParty[i].Exp = 0;
 				}

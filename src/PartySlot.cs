@@ -238,7 +238,7 @@ public class PartySlot : MonoBehaviour {
 
 		// Exp needed for the current level comes from a curve. For example, 50 exp against a
 		// requirement of 200 gives a gauge scale of 0.25.
-		expGauge.localScale = new Vector3(exp / ad.reqExpAtLevel.Evaluate((float)charData.Level), 1, 1);
+		expGauge.localScale = new Vector3(exp / ad.reqExpAtLevel.Evaluate(charData.Level), 1, 1);
 	}
 	void UpdateLv(int level){
 		// The leader gets no toast here, and its level text and oldStat are not updated on this

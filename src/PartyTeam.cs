@@ -42,7 +42,6 @@ public class PartyTeam : MonoBehaviour {
 	}
 
 	void UpdatePage() {
-		UserData ud = DataClass.Instance.userData;
 		GameData gd = DataClass.Instance.gameData;
 
 		// Formation index is party size minus one, so an empty party throws here; each formation
