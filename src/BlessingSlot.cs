@@ -36,10 +36,10 @@ public class BlessingSlot : MonoBehaviour {
     void UpdatePage()
     {
         UserData data = DataClass.Instance.userData;
-        bool result1 = UpdateBlessingText(blessingNormalText, data.blessingNormal);
-        bool result2 = UpdateBlessingText(blessingSpecialText, data.blessingSpecial);
+        bool isNormalShown = UpdateBlessingText(blessingNormalText, data.blessingNormal);
+        bool isSpecialShown = UpdateBlessingText(blessingSpecialText, data.blessingSpecial);
 
-		if(!result1 && !result2)
+		if(!isNormalShown && !isSpecialShown)
         {
 			blessingNotExistObj.SetActive(true);
 		}else{

@@ -26,13 +26,13 @@ public class FieldBGMoveAnim : MonoBehaviour
 		objectPos = currentPos;
 		StopAllCoroutines();
 
-		Sprite sp1 = bgAnchor.GetChild(0).GetComponent<SpriteRenderer>().sprite;
-		Sprite sp2 = fwdAnchor.GetChild(0).GetComponent<SpriteRenderer>().sprite;
+		Sprite bgSprite = bgAnchor.GetChild(0).GetComponent<SpriteRenderer>().sprite;
+		Sprite fwdSprite = fwdAnchor.GetChild(0).GetComponent<SpriteRenderer>().sprite;
 
 		// Wrap lengths for the looping layers; the positions below take the modulo of these to
 		// repeat the sprite.
-		divBG = sp1.rect.width/24f;
-		divFW = sp2.rect.width/48f;
+		divBG = bgSprite.rect.width/24f;
+		divFW = fwdSprite.rect.width/48f;
 	}
 
 	void UpdateBG(float pos)

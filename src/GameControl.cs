@@ -762,7 +762,7 @@ public class GameControl : MonoBehaviour {
 	{
 		UserData userData = DataClass.Instance.userData;
 
-        CharData char1 = userData.charData[0];
+        CharData playerChar = userData.charData[0];
 
         // Every ally returns to the mercenary pool and only the player character stays. Then all
         // towers are reset to floor 0 on tile 18.
@@ -773,7 +773,7 @@ public class GameControl : MonoBehaviour {
 
 
         userData.charData.Clear();
-        userData.charData.Add(char1);
+        userData.charData.Add(playerChar);
 
 		for (int i = 0; i < userData.towerData.Count; i++) 
 		{
@@ -1274,9 +1274,9 @@ public class GameControl : MonoBehaviour {
 
         }
 
-		TowerOriginalData towerData2 = DataClass.Instance.userData.GetTowerDataPlayerPos ().GetOriginal ();
+		TowerOriginalData towerOriginalData = DataClass.Instance.userData.GetTowerDataPlayerPos ().GetOriginal ();
 
-		return GameObjectProvider.Instance.GetObject (towerData2.fieldBGName).GetComponent<FieldControl> ();
+		return GameObjectProvider.Instance.GetObject (towerOriginalData.fieldBGName).GetComponent<FieldControl> ();
 	}
 
 	public void F_PlayerMoveToTargetTile()
