@@ -981,9 +981,7 @@ public class GameControl : MonoBehaviour {
 		// Damage falls as defence rises relative to level: with atk 100, def 20 and lev 4, the
 		// divisor is 2*5+20 = 30, so the damage is (int)(100 * (1 - 20/30)) = 33. The fraction is
 		// truncated toward zero, and isMobAtk is not read here.
-		int damage = (int)(atk * (1 - (float)def / ((2 * (lev + 1)) + def)));
-
-		return damage;
+		return (int)(atk * (1 - (float)def / ((2 * (lev + 1)) + def)));
 	}
 
 	int GetRandomHitIndex(int size)
@@ -1268,10 +1266,7 @@ public class GameControl : MonoBehaviour {
 		// instead of the tower's own field.
 		if (towerData == null)
         {
-            FieldControl fieldControl = FindObjectOfType<FieldControl>();
-
-            return fieldControl;
-
+            return FindObjectOfType<FieldControl>();
         }
 
 		TowerOriginalData towerOriginalData = DataClass.Instance.userData.GetTowerDataPlayerPos ().GetOriginal ();
