@@ -34,7 +34,7 @@ public class StartTownTests : TestBase
 
 	/// <summary>Data files and a new user load; one GameControl survives; a bad save starts anew.</summary>
 	[Fact]
-	public void J01_Start()
+	public void Start()
 	{
 		Assert.Equal(4, CharOriginalData.playerableList.Count);
 		Assert.Equal(3, TowerOriginalData.list.Count);
@@ -60,7 +60,7 @@ public class StartTownTests : TestBase
 
 	/// <summary>A save in a tower loads back field for field and boots into the tower.</summary>
 	[Fact]
-	public void J02_SaveAndLoad()
+	public void SaveAndLoad()
 	{
 		StartInTown();
 		CharData leader = User.charData[0];
@@ -116,7 +116,7 @@ public class StartTownTests : TestBase
 
 	/// <summary>Slides move on the timer or a tap; on p4 the next step sends START.</summary>
 	[Fact]
-	public void J03_Intro()
+	public void IntroSlides()
 	{
 		host.Boot();
 		Animator anim = host.intro.anim;
@@ -136,7 +136,7 @@ public class StartTownTests : TestBase
 
 	/// <summary>Paging wraps to the locked hero; short of dia the unlock is refused, paid it opens.</summary>
 	[Fact]
-	public void J04_HeroSelect()
+	public void HeroSelect()
 	{
 		host.Boot();
 		host.Go("charSelect");
@@ -190,7 +190,7 @@ public class StartTownTests : TestBase
 
 	/// <summary>Food for gold, invested and saved; refused at 300; short of gold the dialog.</summary>
 	[Fact]
-	public void J05_FoodShop()
+	public void FoodShop()
 	{
 		StartInTown();
 		host.food.ButtonActBuy();
@@ -217,7 +217,7 @@ public class StartTownTests : TestBase
 
 	/// <summary>Heals every hero for the cost times the party; all full it is refused.</summary>
 	[Fact]
-	public void J06_Heal()
+	public void Heal()
 	{
 		StartInTown();
 		host.heal.ButtonActBuy();
@@ -240,7 +240,7 @@ public class StartTownTests : TestBase
 
 	/// <summary>The first potion makes a stack, the next adds to it; the count is shown.</summary>
 	[Fact]
-	public void J07_PotionShop()
+	public void PotionShop()
 	{
 		StartInTown();
 		Assert.Equal("0", host.potion.potionOverlapCountText.text);
@@ -256,7 +256,7 @@ public class StartTownTests : TestBase
 
 	/// <summary>Stat and special blessings, replacing asks first, shown in battle, counted down.</summary>
 	[Fact]
-	public void J08_TempleBlessing()
+	public void TempleBlessings()
 	{
 		StartInTown();
 		Assert.Contains("ATK+3", host.blessing.atkBlessingText.text);
@@ -298,7 +298,7 @@ public class StartTownTests : TestBase
 
 	/// <summary>Investing pays the price, the temple levels with a toast and achievements; short: dialog.</summary>
 	[Fact]
-	public void J09_Investment()
+	public void Investment()
 	{
 		StartInTown();
 		TownData town = User.townData;
@@ -382,7 +382,7 @@ public class StartTownTests : TestBase
 
 	/// <summary>At level 100 rebirth is paid, the leader's items go to the inventory, towers rebuild, a bonus must be picked.</summary>
 	[Fact]
-	public void J10_Rebirth()
+	public void Rebirth()
 	{
 		StartInTown();
 		CharData leader = User.charData[0];

@@ -14,9 +14,9 @@ public class SystemTests : TestBase
 		}
 	}
 
-	// J21: a won battle pays exp past the curve: leader and ally level up, leftover kept, toast and levelUp screen.
+	// A won battle pays exp past the curve: leader and ally level up, leftover kept, toast and levelUp screen.
 	[Fact]
-	public void J21_LevelUp()
+	public void LeaderAndAllyLevelUp()
 	{
 		StartInTown();
 		CharData ally = new CharData(CharOriginalData.dict["merc01"], 0);
@@ -68,9 +68,9 @@ public class SystemTests : TestBase
 		Assert.True(ally.stat.hp >= hp + 6);
 	}
 
-	// J22: the devil king on tower01's last floor: clear count and times, tower rebuilt, achievement, town, saved.
+	// The devil king on tower01's last floor: clear count and times, tower rebuilt, achievement, town, saved.
 	[Fact]
-	public void J22_TowerClear()
+	public void TowerClear()
 	{
 		StartInTown();
 		host.EnterTower("tower01", 99);
@@ -120,9 +120,9 @@ public class SystemTests : TestBase
 		Assert.Equal(3, (int)r.towerClearNum);
 	}
 
-	// J23: nested pauses keep time stopped until the last resume; an extra resume is harmless; forced resume.
+	// Nested pauses keep time stopped until the last resume; an extra resume is harmless; forced resume.
 	[Fact]
-	public void J23_Pause()
+	public void Pause()
 	{
 		Time.timeScale = 0.5f;
 		GameControl.PauseGame();
@@ -153,9 +153,9 @@ public class SystemTests : TestBase
 		host.Pump();
 	}
 
-	// J24: in town the back key opens the exit dialog (paused); back again resumes; exit quits and saves.
+	// In town the back key opens the exit dialog (paused); back again resumes; exit quits and saves.
 	[Fact]
-	public void J24_BackKey()
+	public void BackKey()
 	{
 		StartInTown();
 		Back();
@@ -203,9 +203,9 @@ public class SystemTests : TestBase
 		Assert.Equal(logged + 2, host.log.Count);
 	}
 
-	// J25: short of gold or dia the dialog offers to buy; OK closes it, buy opens the credit screen.
+	// Short of gold or dia the dialog offers to buy; OK closes it, buy opens the credit screen.
 	[Fact]
-	public void J25_NotEnoughCredit()
+	public void NotEnoughCreditDialog()
 	{
 		StartInTown();
 		User.GoldNum = 0;
@@ -222,9 +222,9 @@ public class SystemTests : TestBase
 		Assert.Equal(0, User.DiaNum);
 	}
 
-	// J26: counters count to new values (in real time, also paused), CharSlot, blessing panel, language redraw.
+	// Counters count to new values (in real time, also paused), CharSlot, blessing panel, language redraw.
 	[Fact]
-	public void J26_Hud()
+	public void Hud()
 	{
 		StartInTown();
 		host.Run(1);
@@ -269,9 +269,9 @@ public class SystemTests : TestBase
 		Assert.Equal("식량 x50", host.food.foodText.text);
 	}
 
-	// J27: unpaid purchase fails with -1 and its message; a paid one is bought, consumed and reports 0.
+	// Unpaid purchase fails with -1 and its message; a paid one is bought, consumed and reports 0.
 	[Fact]
-	public void J27_Purchases()
+	public void Purchases()
 	{
 		StartInTown();
 		int result = 1;
@@ -310,9 +310,9 @@ public class SystemTests : TestBase
 		return g;
 	}
 
-	// J28: field parallax and wrap, pointer blink in real time, hit lines, damage totals, balloon.
+	// Field parallax and wrap, pointer blink in real time, hit lines, damage totals, balloon.
 	[Fact]
-	public void J28_Effects()
+	public void Effects()
 	{
 		StartInTown();
 		host.EnterTower("tower01", 0);
@@ -361,9 +361,9 @@ public class SystemTests : TestBase
 		Assert.Equal(Color.white, balloon.balloonImage.color);
 	}
 
-	// J28: screen fit and placement, the SA buttons, the rate prompt after 60 s, level load end.
+	// Screen fit and placement, the SA buttons, the rate prompt after 60 s, level load end.
 	[Fact]
-	public void J28_Helpers()
+	public void Helpers()
 	{
 		StartInTown();
 		GameObject fit = Make(typeof(SpriteRenderer), typeof(XScaleModifayer));

@@ -65,7 +65,7 @@ public class TowerTests : TestBase
 
 	/// <summary>The shop gets 20 items, boxes among them, the mercenaries six heroes near the merc level; both timers restart.</summary>
 	[Fact]
-	public void J11_ShopAndMercStock()
+	public void ShopAndMercStock()
 	{
 		StartInTown();
 		TownData town = User.townData;
@@ -85,7 +85,7 @@ public class TowerTests : TestBase
 
 	/// <summary>The leader alone at full HP beats an interviewer, gets the job, is restored; salary and free dia once per expiry.</summary>
 	[Fact]
-	public void J12_Job()
+	public void Job()
 	{
 		StartInTown();
 		Merc("merc01", 1);
@@ -125,7 +125,7 @@ public class TowerTests : TestBase
 
 	/// <summary>The town intro shows on the first visit only.</summary>
 	[Fact]
-	public void J13_TownIntro()
+	public void TownIntro()
 	{
 		StartInTown();
 		GameObject intro = host.objects["townStart"];
@@ -138,7 +138,7 @@ public class TowerTests : TestBase
 
 	/// <summary>The first visit makes the tower; the same floor keeps its tiles, another is built; a short floor is rebuilt when read.</summary>
 	[Fact]
-	public void J14_EnterTower()
+	public void TowerEntry()
 	{
 		EnterTower();
 		Assert.Equal("floor", host.State);
@@ -164,7 +164,7 @@ public class TowerTests : TestBase
 
 	/// <summary>Taps make a path of neighbours; the move walks it tile by tile until a tile stops it.</summary>
 	[Fact]
-	public void J15_FloorMapAndMoving()
+	public void FloorMapAndMoving()
 	{
 		EnterTower();
 		Tile(9, FloorTileType.Mob);
@@ -196,7 +196,7 @@ public class TowerTests : TestBase
 
 	/// <summary>Up a floor arrives on 18, down on 26, one food per hero each; down from floor 0 goes to town.</summary>
 	[Fact]
-	public void J16_Stairs()
+	public void Stairs()
 	{
 		EnterTower();
 		Merc("merc01", 1);
@@ -227,7 +227,7 @@ public class TowerTests : TestBase
 
 	/// <summary>Recovery yes heals all and clears the tile, no walks on; the portal stays or goes; treasure shows its tab.</summary>
 	[Fact]
-	public void J17_RecoveryPortalTreasure()
+	public void RecoveryPortalTreasure()
 	{
 		EnterTower();
 		CharData merc = Merc("merc01", 1);
@@ -268,7 +268,7 @@ public class TowerTests : TestBase
 
 	/// <summary>Tile 19 fights its mobs at the floor's level: the formation, tap damage, criticals, Hill_10, mob hits and misses, the auto potion, the screen.</summary>
 	[Fact]
-	public void J18_Battle()
+	public void Battle()
 	{
 		EnterTower();
 		CharData merc = Merc("merc01", 1);
@@ -341,7 +341,7 @@ public class TowerTests : TestBase
 
 	/// <summary>Each mob pays boosted doubled gold and exp and is counted; the last one wins; the record, the cleared tile, the boss item and reward.</summary>
 	[Fact]
-	public void J19_Victory()
+	public void Victory()
 	{
 		EnterTower();
 		CharData merc = Merc("merc01", 1);
@@ -392,7 +392,7 @@ public class TowerTests : TestBase
 
 	/// <summary>Time over and a retreat leave the tile; a retreat from the floor is ignored; falls get one prompt at a time, the leader's decline loses the run.</summary>
 	[Fact]
-	public void J20_Defeat()
+	public void Defeat()
 	{
 		EnterTower();
 		CharData m1 = Merc("merc01", 1), m2 = Merc("merc02", 2);
