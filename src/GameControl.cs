@@ -382,7 +382,7 @@ public class GameControl : MonoBehaviour {
     #region battle control
     private static Dictionary<string, int> yk;
 
-	private List<int[]> getHitRateTable;
+	private List<int[]> hitRateTable;
 
 	public DCAction OnLevelLoadEnd;
 
@@ -390,7 +390,7 @@ public class GameControl : MonoBehaviour {
 	{
 		// Row n-1 holds the hit weights for a party of n members, indexed by slot. The front slot
 		// has the smallest weight, so members further back are targeted more often.
-		getHitRateTable = new List<int[]>()
+		hitRateTable = new List<int[]>()
 		{
 			new int[]{1},
 			new int[]{10,13},
@@ -988,7 +988,7 @@ public class GameControl : MonoBehaviour {
 	{
 		// The size must be between 1 and 5, matching the five rows built in the constructor. A
 		// party of 0 or more than 5 indexes outside the table and throws.
-		int[] hitRateArray = getHitRateTable [size - 1];
+		int[] hitRateArray = hitRateTable [size - 1];
 
 		int totalNum = 0;
 
@@ -1019,7 +1019,7 @@ public class GameControl : MonoBehaviour {
 
 	public float GetHitRatio(int size, int index)
 	{
-		int[] hitRateArray = getHitRateTable [size - 1];
+		int[] hitRateArray = hitRateTable [size - 1];
 
 		int totalNum = 0;
 
